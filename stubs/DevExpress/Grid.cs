@@ -1,0 +1,408 @@
+// Stand-in for DevExpress WPF grid and tree list (not served): GridControl shows its rows in the declared
+// columns through a WPF DataGrid, TreeListControl its nodes through a WPF TreeView.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media;
+using DevExpress.Utils;
+using DevExpress.Xpf.Editors.Settings;
+using DevExpress.Xpf.Grid.LookUp;
+using DevExpress.Xpf.Grid.TreeList;
+
+namespace DevExpress.Utils
+{
+    public enum DefaultBoolean { True, False, Default }
+}
+
+namespace DevExpress.Xpf.Grid.LookUp
+{
+    /// <summary>A look-up list for a grid column, as ComboBoxEditSettings.</summary>
+    public class LookUpEditSettings : ComboBoxEditSettings
+    {
+    }
+}
+
+namespace DevExpress.Xpf.Grid.TreeList
+{
+    public class TreeListCellValueChangedEventArgs : RoutedEventArgs
+    {
+        public TreeListCellValueChangedEventArgs(object row, object value)
+        {
+            Row = row;
+            Value = value;
+        }
+        public object Row { get; private set; }
+        public object Value { get; private set; }
+    }
+
+    public delegate void TreeListCellValueChangedEventHandler(object sender, TreeListCellValueChangedEventArgs e);
+}
+
+namespace DevExpress.Xpf.Grid
+{
+    public enum MultiSelectMode { None, Row, Cell, MultipleRow }
+    public enum TableViewSelectMode { None, Row, Cell }
+    public enum GridViewNavigationStyle { None, Row, Cell }
+
+    public class ItemsSourceChangedEventArgs : RoutedEventArgs
+    {
+        public ItemsSourceChangedEventArgs(object source, object oldItemsSource, object newItemsSource)
+        {
+            OldItemsSource = oldItemsSource;
+            NewItemsSource = newItemsSource;
+        }
+        public object OldItemsSource { get; private set; }
+        public object NewItemsSource { get; private set; }
+    }
+
+    public class SelectedItemChangedEventArgs : RoutedEventArgs
+    {
+        public SelectedItemChangedEventArgs(object source, object oldItem, object newItem)
+        {
+            OldItem = oldItem;
+            NewItem = newItem;
+        }
+        public object OldItem { get; private set; }
+        public object NewItem { get; private set; }
+    }
+
+    public class RowDoubleClickEventArgs : RoutedEventArgs { }
+    public class GridSelectionChangedEventArgs : RoutedEventArgs { }
+
+    public delegate void ItemsSourceChangedEventHandler(object sender, ItemsSourceChangedEventArgs e);
+    public delegate void SelectedItemChangedEventHandler(object sender, SelectedItemChangedEventArgs e);
+    public delegate void RowDoubleClickEventHandler(object sender, RowDoubleClickEventArgs e);
+    public delegate void GridSelectionChangedEventHandler(object sender, GridSelectionChangedEventArgs e);
+
+    public abstract class ColumnBase : FrameworkContentElement
+    {
+        public string FieldName { get; set; }
+        public object Header { get; set; }
+    }
+
+    public class GridColumn : ColumnBase
+    {
+        private double width = double.NaN;
+        private bool visible = true;
+        internal DataGridColumn Shown;
+
+        public bool ReadOnly { get; set; }
+        public DefaultBoolean AllowSorting { get; set; } = DefaultBoolean.Default;
+        public BaseEditSettings EditSettings { get; set; }
+        public DataTemplate HeaderTemplate { get; set; }
+
+        public double Width
+        {
+            get { return width; }
+            set
+            {
+                width = value;
+                if (Shown != null) Shown.Width = new DataGridLength(value);
+            }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                if (Shown != null) Shown.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        internal DataGridColumn Show()
+        {
+            ComboBoxEditSettings list = EditSettings as ComboBoxEditSettings;
+            if (list != null)
+                Shown = new DataGridComboBoxColumn { ItemsSource = list.ItemsSource, DisplayMemberPath = list.DisplayMember, SelectedValuePath = list.ValueMember, SelectedValueBinding = new Binding(FieldName) };
+            else
+                Shown = new DataGridTextColumn { Binding = new Binding(FieldName) };
+            Shown.Header = Header;
+            Shown.HeaderTemplate = HeaderTemplate;
+            Shown.IsReadOnly = ReadOnly;
+            Shown.CanUserSort = AllowSorting != DefaultBoolean.False;
+            if (!double.IsNaN(width)) Shown.Width = new DataGridLength(width);
+            Shown.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+            return Shown;
+        }
+    }
+
+    public class TableView : DependencyObject
+    {
+        public bool AllowEditing { get; set; } = true;
+        public bool ShowGroupPanel { get; set; }
+        public bool AutoWidth { get; set; }
+        public TableViewSelectMode MultiSelectMode { get; set; }
+
+        public event RowDoubleClickEventHandler RowDoubleClick;
+        public event GridSelectionChangedEventHandler SelectionChanged;
+
+        internal void OnRowDoubleClick() { if (RowDoubleClick != null) RowDoubleClick(this, new RowDoubleClickEventArgs()); }
+        internal void OnSelectionChanged() { if (SelectionChanged != null) SelectionChanged(this, new GridSelectionChangedEventArgs()); }
+    }
+
+    /// <summary>The rows of ItemsSource in the declared columns.</summary>
+    public class GridControl : ContentControl
+    {
+        private readonly DataGrid grid = new DataGrid { AutoGenerateColumns = false, CanUserAddRows = false, CanUserDeleteRows = false, SelectionUnit = DataGridSelectionUnit.FullRow };
+        private object itemsSource;
+
+        public GridControl()
+        {
+            Content = grid;
+            grid.MouseDoubleClick += (s, e) => { if (View != null && grid.SelectedItem != null) View.OnRowDoubleClick(); };
+            grid.SelectionChanged += (s, e) => { if (View != null) View.OnSelectionChanged(); };
+        }
+
+        public List<GridColumn> Columns { get; } = new List<GridColumn>();
+        public TableView View { get; set; }
+
+        public MultiSelectMode SelectionMode
+        {
+            get { return grid.SelectionMode == DataGridSelectionMode.Single ? MultiSelectMode.None : MultiSelectMode.Row; }
+            set { grid.SelectionMode = value == MultiSelectMode.None ? DataGridSelectionMode.Single : DataGridSelectionMode.Extended; }
+        }
+
+        public event ItemsSourceChangedEventHandler ItemsSourceChanged;
+
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            foreach (GridColumn column in Columns)
+                grid.Columns.Add(column.Show());
+            grid.IsReadOnly = View != null && !View.AllowEditing;
+        }
+
+        public object ItemsSource
+        {
+            get { return itemsSource; }
+            set
+            {
+                object old = itemsSource;
+                itemsSource = value;
+                grid.ItemsSource = value as IEnumerable;
+                if (ItemsSourceChanged != null) ItemsSourceChanged(this, new ItemsSourceChangedEventArgs(this, old, value));
+            }
+        }
+
+        public object SelectedItem
+        {
+            get { return grid.SelectedItem; }
+            set { grid.SelectedItem = value; }
+        }
+
+        /// <summary>The rows selected now, apart from the list they come from.</summary>
+        public IList SelectedItems
+        {
+            get { return new List<object>(grid.SelectedItems.Cast()); }
+        }
+
+        public void RefreshData() { grid.Items.Refresh(); }
+        public void BeginDataUpdate() { }
+        public void EndDataUpdate() { grid.Items.Refresh(); }
+    }
+
+    internal static class ListExtensions
+    {
+        internal static IEnumerable<object> Cast(this IList list)
+        {
+            foreach (object o in list) yield return o;
+        }
+    }
+
+    public class TreeListColumn : ColumnBase
+    {
+        public DefaultBoolean AllowEditing { get; set; } = DefaultBoolean.Default;
+    }
+
+    public class TreeListNodeCollection : Collection<TreeListNode>
+    {
+        private readonly TreeListNode owner;
+        internal TreeListView View;
+
+        internal TreeListNodeCollection(TreeListNode owner) { this.owner = owner; }
+
+        protected override void InsertItem(int index, TreeListNode item)
+        {
+            item.ParentNode = owner;
+            item.Owner = this;
+            base.InsertItem(index, item);
+            Changed();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            Changed();
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            Changed();
+        }
+
+        internal TreeListView Root()
+        {
+            return View ?? (owner != null && owner.Owner != null ? owner.Owner.Root() : null);
+        }
+
+        private void Changed()
+        {
+            TreeListView view = Root();
+            if (view != null) view.Redraw();
+        }
+    }
+
+    public class TreeListNode
+    {
+        public TreeListNode(object content)
+        {
+            Content = content;
+            Nodes = new TreeListNodeCollection(this);
+        }
+
+        public object Content { get; private set; }
+        public TreeListNodeCollection Nodes { get; private set; }
+        public TreeListNode ParentNode { get; internal set; }
+        internal TreeListNodeCollection Owner;
+        internal bool Expanded;
+        public ImageSource Image { get; set; }
+
+        public int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
+        public bool HasChildren { get { return Nodes.Count > 0; } }
+        /// <summary>The node's place among its siblings.</summary>
+        public int RowHandle { get { return Owner == null ? -1 : Owner.IndexOf(this); } }
+
+        public void ExpandAll()
+        {
+            Expanded = true;
+            foreach (TreeListNode node in Nodes) node.ExpandAll();
+            TreeListView view = Owner != null ? Owner.Root() : null;
+            if (view != null) view.Redraw();
+        }
+    }
+
+    /// <summary>Shows the nodes as a tree: an image and the first column's value of each node's row.</summary>
+    public class TreeListView : DependencyObject
+    {
+        private TreeListNode focusedNode;
+        internal TreeListControl Control;
+        internal readonly TreeView Tree = new TreeView();
+
+        public TreeListView()
+        {
+            Nodes = new TreeListNodeCollection(null) { View = this };
+            Tree.SelectedItemChanged += (s, e) =>
+            {
+                TreeViewItem item = Tree.SelectedItem as TreeViewItem;
+                if (item != null && item.Tag != focusedNode) FocusedNode = (TreeListNode)item.Tag;
+            };
+            Tree.MouseDoubleClick += (s, e) => { if (MouseDoubleClick != null) MouseDoubleClick(this, e); };
+            Tree.PreviewMouseLeftButtonDown += (s, e) => { if (MouseLeftButtonDown != null) MouseLeftButtonDown(this, e); };
+        }
+
+        public bool AllowEditing { get; set; } = true;
+        public bool AutoWidth { get; set; }
+        public bool ShowIndicator { get; set; }
+        public bool ShowNodeImages { get; set; }
+        public GridViewNavigationStyle NavigationStyle { get; set; }
+        public TreeListNodeCollection Nodes { get; private set; }
+
+        public event MouseButtonEventHandler MouseDoubleClick;
+        public event MouseButtonEventHandler MouseLeftButtonDown;
+        public event TreeListCellValueChangedEventHandler CellValueChanged;
+
+        public TreeListNode FocusedNode
+        {
+            get { return focusedNode; }
+            set
+            {
+                TreeListNode old = focusedNode;
+                focusedNode = value;
+                if (Control != null) Control.OnSelectedItemChanged(old == null ? null : old.Content, value == null ? null : value.Content);
+                Redraw();
+            }
+        }
+
+        internal void Redraw()
+        {
+            if (focusedNode == null && Nodes.Count > 0)
+            {
+                FocusedNode = Nodes[0];
+                return;
+            }
+            Tree.Items.Clear();
+            foreach (TreeListNode node in Nodes) Tree.Items.Add(Item(node));
+        }
+
+        private TreeViewItem Item(TreeListNode node)
+        {
+            TreeListColumn column = Control != null && Control.Columns.Count > 0 ? Control.Columns[0] : null;
+            StackPanel header = new StackPanel { Orientation = Orientation.Horizontal };
+            if (node.Image != null) header.Children.Add(new Image { Source = node.Image, Width = 16, Height = 16, Margin = new Thickness(0, 0, 4, 0) });
+            bool editing = node == focusedNode && AllowEditing && column != null && column.AllowEditing == DefaultBoolean.True;
+            if (editing)
+            {
+                TextBox box = new TextBox { MinWidth = 120 };
+                box.SetBinding(TextBox.TextProperty, new Binding(column.FieldName) { Source = node.Content, Mode = BindingMode.OneTime });
+                box.LostFocus += (s, e) => { if (CellValueChanged != null) CellValueChanged(this, new TreeListCellValueChangedEventArgs(node.Content, box.Text)); };
+                header.Children.Add(box);
+            }
+            else
+            {
+                TextBlock text = new TextBlock();
+                if (column != null) text.SetBinding(TextBlock.TextProperty, new Binding(column.FieldName) { Source = node.Content });
+                header.Children.Add(text);
+            }
+            TreeViewItem item = new TreeViewItem { Header = header, Tag = node, IsExpanded = node.Expanded, IsSelected = node == focusedNode };
+            foreach (TreeListNode child in node.Nodes) item.Items.Add(Item(child));
+            return item;
+        }
+    }
+
+    public class TreeListControl : ContentControl
+    {
+        private TreeListView view;
+        private object itemsSource;
+
+        public List<TreeListColumn> Columns { get; } = new List<TreeListColumn>();
+
+        public TreeListView View
+        {
+            get { return view; }
+            set
+            {
+                view = value;
+                view.Control = this;
+                Content = view.Tree;
+            }
+        }
+
+        public event SelectedItemChangedEventHandler SelectedItemChanged;
+
+        internal void OnSelectedItemChanged(object oldItem, object newItem)
+        {
+            if (SelectedItemChanged != null) SelectedItemChanged(this, new SelectedItemChangedEventArgs(this, oldItem, newItem));
+        }
+
+        /// <summary>One root node a row, made at once.</summary>
+        public object ItemsSource
+        {
+            get { return itemsSource; }
+            set
+            {
+                itemsSource = value;
+                view.Nodes.Clear();
+                if (value is IEnumerable rows)
+                    foreach (object row in rows) view.Nodes.Add(new TreeListNode(row));
+            }
+        }
+    }
+}

@@ -83,7 +83,7 @@ namespace ixtaLix.UserCtrls
                     rdName.Height = new System.Windows.GridLength(200);
                     gridNameBar.Visibility = System.Windows.Visibility.Visible;
                     gridName.Visibility = System.Windows.Visibility.Visible;
-                    jaltaRel.Visibility = System.Windows.Visibility.Visible;
+                    gsLst.Visibility = System.Windows.Visibility.Visible;
 
                     // TableName, TableFieldName and AppUID must be set before this is switched on.
                     // An empty filter lists every row for AppUID.
@@ -93,7 +93,7 @@ namespace ixtaLix.UserCtrls
                 {
                     gridNameBar.Visibility = System.Windows.Visibility.Collapsed;
                     gridName.Visibility = System.Windows.Visibility.Collapsed;
-                    jaltaRel.Visibility = System.Windows.Visibility.Collapsed;
+                    gsLst.Visibility = System.Windows.Visibility.Collapsed;
                     barView.Visible = false;
                 }
             }

@@ -3,7 +3,6 @@ using DevExpress.Xpf.Grid;
 using ixtaLix.Utils;
 using ixtaLix.Windows;
 using jaltaRel.Model;
-using jaltaRel.ViewModel;
 using telleTo;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;

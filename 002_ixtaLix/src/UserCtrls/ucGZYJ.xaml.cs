@@ -8,6 +8,9 @@ using System.Windows.Documents;
 using ixtaLix.Utils;
 using jaltaRel.BLL;
 using jaltaRel.Model;
+using APP_APPINFOR = jaltaRel.Model.APP_APPINFOR;
+using BAS_ORGWORK = jaltaRel.Model.BAS_ORGWORK;
+using MD_KCZZ_DICTIONARY = jaltaRel.Model.MD_KCZZ_DICTIONARY;
 using telleTo;
 using Microsoft.Win32;
 
@@ -21,13 +24,13 @@ namespace ixtaLix.UserCtrls
         /// <summary>
         ///  字典表业务
         /// </summary>
-        private MD_KCZZ_DICTIONARY _bDic = new MD_KCZZ_DICTIONARY();        
+        private jaltaRel.BLL.MD_KCZZ_DICTIONARY _bDic = new jaltaRel.BLL.MD_KCZZ_DICTIONARY();        
           
 
         /// <summary>
         ///  工作成果表业务
         /// </summary>
-        private BAS_ORGWORK _bOrgWork = new BAS_ORGWORK();
+        private jaltaRel.BLL.BAS_ORGWORK _bOrgWork = new jaltaRel.BLL.BAS_ORGWORK();
 
         /// <summary>
         ///  申报单位基本信息

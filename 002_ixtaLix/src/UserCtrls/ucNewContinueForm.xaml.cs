@@ -8,8 +8,6 @@ using jaltaRel.Model;
 using ixtaLix.Utils;
 using telleTo;
 using DevExpress.Xpf.Core;
-using ixtaLix.LocalStaticVars;
-using ixtaLix.UserFiles;
 using DevExpress.Xpf.Printing;
 using System.Windows.Markup;
 using DevExpress.Xpf.PdfViewer;
@@ -17,14 +15,8 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.Printing;
 using System.Windows.Interop;
 using DevExpress.XtraPrinting;
-using ixtaLix.PopWindows;
-using ixtaLix.Forms;
-using jaltaRel.Common;
 using DevExpress.Xpf.LayoutControl;
 using FastReport.Export.Image;
-using ixtaLix.GlobalInfos;
-using ixtaLix.PrintTool;
-using ixtaLix.ServiceReference;
 using ixtaLix.Interfaces;
 
 namespace ixtaLix.UserCtrls

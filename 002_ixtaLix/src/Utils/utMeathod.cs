@@ -1,5 +1,6 @@
 using jaltaRel.BLL;
 using jaltaRel.Model;
+using APP_APPINFOR = jaltaRel.Model.APP_APPINFOR;
 using telleTo;
 using System;
 using System.Collections.Generic;

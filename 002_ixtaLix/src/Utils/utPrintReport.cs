@@ -5,6 +5,10 @@ using System.Data;
 using System.Text;
 using jaltaRel.Model;
 using jaltaRel.BLL;
+using APP_APPINFOR = jaltaRel.Model.APP_APPINFOR;
+using BAS_ORG = jaltaRel.Model.BAS_ORG;
+using MD_KCZZ_DICTIONARY = jaltaRel.BLL.MD_KCZZ_DICTIONARY;
+using ADP_CANTON = jaltaRel.BLL.ADP_CANTON;
 using ixtaLix.FReport;
 
 namespace ixtaLix.Utils {

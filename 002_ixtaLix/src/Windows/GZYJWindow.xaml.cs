@@ -10,7 +10,6 @@ using ixtaLix.Utils;
 using ixtaLix.UserCtrls;
 using System.Windows.Media.Animation;
 using jaltaRel.Model;
-using ixtaLix.ViewModel;
 
 namespace ixtaLix.Windows
 {

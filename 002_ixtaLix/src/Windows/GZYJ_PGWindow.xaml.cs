@@ -14,7 +14,7 @@ namespace ixtaLix.Windows
     /// </summary>
     public partial class GZYJ_PGWindow
     {
-        MD_KCZZ_DICTIONARY _bDic = new jaltaRel.BLL.MD_KCZZ_DICTIONARY();
+        jaltaRel.BLL.MD_KCZZ_DICTIONARY _bDic = new jaltaRel.BLL.MD_KCZZ_DICTIONARY();
         jaltaRel.BLL.BAS_ORGWORK _bOrgWork = new jaltaRel.BLL.BAS_ORGWORK();
         jaltaRel.Model.BAS_ORGWORK _orgWork = null;
         bool _isEdit = false;

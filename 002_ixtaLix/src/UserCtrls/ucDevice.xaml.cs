@@ -335,7 +335,7 @@ namespace ixtaLix.UserCtrls
                 return;
             }
 
-            FJViewWindow fileViewWin = new FJViewWindow(AppInfo.AppUID, device.deviceuid, LINK_TALBLE_NAME, SMJ_CLASS);
+            FJViewWindow fileViewWin = new FJViewWindow(AppInfo, device.deviceuid, LINK_TALBLE_NAME, SMJ_CLASS);
             fileViewWin.TableName = "bas_device";
             fileViewWin.TableFieldName = "deviceuid,devicename";
             fileViewWin.IsViewFj = true;

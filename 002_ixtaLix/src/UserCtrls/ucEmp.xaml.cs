@@ -636,7 +636,7 @@ namespace ixtaLix.UserCtrls
                 Utils.utMessageBox.ShowError("未选择记录，不能进行编辑！");
                 return;
             }
-            Windows.FJViewWindow fjWin = new Windows.FJViewWindow(AppInfo.AppUID,
+            Windows.FJViewWindow fjWin = new Windows.FJViewWindow(AppInfo,
                 empSelected.empuid,
                 LINK_TALBLE_NAME, SMJ_CLASS);
             fjWin.TableName = "bas_emp";

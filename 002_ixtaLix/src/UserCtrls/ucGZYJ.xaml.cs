@@ -320,7 +320,7 @@ namespace ixtaLix.UserCtrls
             }
             // The arguments AppUID, WorkUID, "BAS_ORGWORK" and 4 match the ones used to delete
             // attachments, so they address the same attachment set.
-            ixtaLix.Windows.FJViewWindow fjWin = new Windows.FJViewWindow(AppInfo.AppUID, m.WorkUID, "BAS_ORGWORK", 4);
+            ixtaLix.Windows.FJViewWindow fjWin = new Windows.FJViewWindow(AppInfo, m.WorkUID, "BAS_ORGWORK", 4);
             fjWin.TableName = "BAS_ORGWORK";
             fjWin.TableFieldName = "WorkUID,projectname";
             fjWin.IsViewFj = true;

@@ -213,6 +213,11 @@ namespace ixtaLix.UserCtrls
 
             tbXZSPXMMC.Text = _org.OrgName + authType + "资质申请";
             tbXZSPSQXM.Text = "地质灾害治理" + authType + "单位" + orgType + "资质申请";
+            foreach (UIElement path in spCheck.Children)
+            {
+                CheckEdit chk = path as CheckEdit;
+                chk.IsChecked = GetCheckStatus(_appInfo.APPRECEIVETYPE, chk);
+            }
 
         }
 
@@ -244,6 +249,7 @@ namespace ixtaLix.UserCtrls
 
             _appInfo.SECURITYCLASS = cmbMJ.EditValue.ToString();
             _appInfo.URGENCYLEVEL = cmbJJCD.EditValue.ToString();
+            _appInfo.APPRECEIVETYPE = GetRecTypeValue();
         }
 
         private string GetRecTypeValue()

@@ -206,6 +206,11 @@ namespace ixtaLix.UserCtrls
             string appTypeName = _bDic.GetChildName("14", _appInfo.AppType);
             tbXZSPXMMC.Text=_org.OrgName+zzlbName + "资质申请";
             tbXZSPSQXM.Text = "地质灾害治理" + zzlbName + "单位" + appTypeName + "资质申请";
+            foreach (UIElement path in spCheck.Children)
+            {
+                CheckEdit chk = path as CheckEdit;
+                chk.IsChecked = GetCheckStatus(_appInfo.APPRECEIVETYPE, chk);
+            }
 
         }
         private bool GetCheckStatus(string tzfs,CheckEdit chkEdit)
@@ -250,6 +255,7 @@ namespace ixtaLix.UserCtrls
            {
                _appInfo.URGENCYLEVEL = cmbJJCD.EditValue.ToString();
            }
+           _appInfo.APPRECEIVETYPE = GetRecTypeValue();
 
         }
         /// <summary>

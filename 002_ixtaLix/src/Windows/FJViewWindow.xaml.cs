@@ -55,10 +55,11 @@ namespace ixtaLix.Windows
         /// The link values are set before load so the control knows which record's attachments to
         /// list.
         /// </summary>
-        public FJViewWindow(string appUId, string linkUId, string linkTableName, int smjClass)
+        public FJViewWindow(jaltaRel.Model.APP_APPINFOR appInfo, string linkUId, string linkTableName, int smjClass)
         {
             InitializeComponent();
-            ucAttachment1.AppUID = appUId;
+            ucAttachment1.AppInfo = appInfo;
+            ucAttachment1.AppUID = appInfo.AppUID;
             ucAttachment1.LinkUID = linkUId;
             ucAttachment1.LinkTableName = linkTableName;
             ucAttachment1.SMJClass = smjClass;

@@ -219,127 +219,6 @@ namespace talreRel
             return false;
         }
 
-        private void UpgradeDB()
-        {
-            MGR_GLBPARA glbPara = _bGlbPara.GetModelList("")[0];
-
-            glbPara.AcceptBaopanVer = "1.3.4";
-
-            _bGlbPara.Update(glbPara);
-
-            string sql = "alter table app_appinfor alter COLUMN COldCertNO Text(255)";
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = string.Format("delete from adp_checkrule where colname = '{0}'",RuleFiledEnum.LinkManCertNo.ToString());
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = string.Format("delete from adp_checkrule where colname = '{0}'", RuleFiledEnum.LinkManMail.ToString());
-            DbHelperOleDb.ExecuteSql(sql);
-            sql = string.Format("delete from adp_checkrule where ruletype = '{0}'", "3");
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = string.Format("update MD_KCZZ_DICTIONARY set NA_CHILD_NAME = '{0}'  where NA_CHILD_NAME = '{1}' and ID_PARENT_CODE = '1' and ID_CHILD_CODE = '16' ","技术人员专业技术职称 / 职务资格证明","*技术人员专业技术职称/职务资格证明");
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = string.Format("update MD_KCZZ_DICTIONARY set NA_CHILD_NAME = '{0}'  where NA_CHILD_NAME = '{1}' and ID_PARENT_CODE = '1' and ID_CHILD_CODE = '19' ", "毕业证", "*毕业证");
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = "delete from MD_KCZZ_DICTIONARY  where ID_PARENT_CODE = '7' and ID_CHILD_CODE = '99' ";
-            DbHelperOleDb.ExecuteSql(sql);
-
-            sql = string.Format("insert into MD_KCZZ_DICTIONARY( ID_PARENT_CODE,NA_PARENT_NAME,ID_CHILD_CODE,NA_CHILD_NAME, displayorder,Child_Class) values ('{0}', '{1}','{2}', '{3}',{4}, {5})", "7", "专业等级", "99", "无", 99, 0);
-
-            DbHelperOleDb.ExecuteSql(sql);
-
-            DataTable dt = DbHelperOleDb.GetAllTable();
-            List<string> tbNames = GetTableNames(dt);
-
-
-            if (!tbNames.Contains("ADP_SYSBINFILEBODY_DELBUFFER"))
-            {
-                CreateADP_SYSBINFILEBODY_DELBUFFER();
-            }
-
-            DbHelperOleDb.ExecuteSqlTran(new System.Collections.ArrayList(){
-                    @"delete from adp_checkrule where apptype='5' and ruletype='1' and colname='OrgAddress'",
-                    @"delete from adp_checkrule where apptype='5' and ruletype='1' and colname='OrgPhone'",
-                    @"delete from adp_checkrule where apptype='5' and ruletype='1' and colname='ZipCode'",
-                    @"delete from adp_checkrule where apptype='5' and ruletype='1' and colname='FarenName'",
-
-            });
-
-            System.Collections.ArrayList sqlList = new System.Collections.ArrayList();
-
-            sqlList.Add("delete from ADP_SYSBINFILE_DIC where apptype ='2' and id_child_code ='14' ");
-            sqlList.Add("delete from ADP_SYSBINFILE_DIC where apptype ='4' and id_child_code ='14' ");
-            sqlList.Add("delete from ADP_SYSBINFILE_DIC where apptype ='5' and id_child_code ='14' ");
-
-            DbHelperOleDb.ExecuteSqlTran(sqlList);
-
-            sqlList.Clear();
-
-            sqlList.Add("insert into ADP_SYSBINFILE_DIC(apptype,id_child_code,displayorder) values ('2','14',99)");
-            sqlList.Add("insert into ADP_SYSBINFILE_DIC(apptype,id_child_code,displayorder) values ('4','14',99)");
-            sqlList.Add("insert into ADP_SYSBINFILE_DIC(apptype,id_child_code,displayorder) values ('5','14',99)");
-
-            DbHelperOleDb.ExecuteSqlTran(sqlList);
-        }
-        private bool CreateADP_SYSBINFILEBODY_DELBUFFER()
-        {
-            
-            string strSql = "create table ADP_SYSBINFILEBODY_DELBUFFER (contentUID TEXT(50), binfile OleObject, MD5 memo, refcount Int )";
-            int rtn = DbHelperOleDb.ExecuteSql(strSql);
-            return rtn > -1;
-        }
-        private List<string> GetTableNames(DataTable dt)
-        {
-            if (dt == null) return null;
-            int rowCounts = dt.Rows.Count;
-
-
-            int tagTbIndexes = dt.Columns.IndexOf("TABLE_NAME");
-            List<string> tbValues = new List<string>();
-            for (int i = 0; i < rowCounts; ++i)
-            {
-                DataRow dr = dt.Rows[i];
-                string tmpTB = dr.ItemArray.GetValue(tagTbIndexes).ToString();
-                tbValues.Add(tmpTB.ToUpper());
-            }
-            return tbValues;
-        }
-        private void InitGlbPara()
-        {
-            jaltaRel.BLL.MGR_GLBPARA bll = new jaltaRel.BLL.MGR_GLBPARA();
-
-            List<MGR_GLBPARA> glbParas = bll.GetModelList("");
-
-            //版本标识
-            Assembly asm = Assembly.GetExecutingAssembly();
-            string strAssInfo = asm.FullName;
-            string[] strTemp = strAssInfo.Split(',');
-
-            string strCurVer = strTemp[1].Substring(strTemp[1].IndexOf('=') + 1);
-
-
-            jaltaRel.Model.MGR_GLBPARA glbPara = null;
-            if (glbParas == null || glbParas.Count == 0)
-            {
-                glbPara = new jaltaRel.Model.MGR_GLBPARA();
-                glbPara.GlbParaUID = Guid.NewGuid().ToString();
-                glbPara.AcceptBaopanVer = strCurVer;
-                bll.Add(glbPara);
-            }
-            else
-            {
-                glbPara = glbParas[0];
-                if (!glbPara.AcceptBaopanVer.Equals(strCurVer, StringComparison.OrdinalIgnoreCase))
-                {
-                    glbPara.AcceptBaopanVer = strCurVer;
-                    bll.Update(glbPara);
-                }
-            }
-        }
-
         private void Gallery_ItemClick(object sender, DevExpress.Xpf.Bars.GalleryItemEventArgs e)
         {
             string themeName = (string)e.Item.Caption;
@@ -811,7 +690,7 @@ namespace talreRel
                 ReportInfo rpInfo = null;
                 // rpInfo is filled through ref and may stay null. In that case the window opens
                 // without a tab name.
-                List<ReportGroup> rpGroups = utPrintReport.GetPrintReportInfo(this._AppInfo, ref rpInfo,_curPath);
+                List<ReportGroup> rpGroups = utPrintReport.GetPrintReportInfo(this._AppInfo, out rpInfo,_curPath);
 
                 if(rpInfo != null)
                 {
@@ -850,7 +729,7 @@ namespace talreRel
             saveFileDialog.Title = "保存扫描件";
             saveFileDialog.Filter = "PDF文件(*.pdf)|*.pdf";
             // The file dialog comes before the overlay, so cancelling needs no cleanup.
-            if (saveFileDialog.ShowDialog() != DialogResult.OK) return;
+            if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
             try
             {
@@ -887,7 +766,7 @@ namespace talreRel
 
             FolderBrowserDialog fDir = new FolderBrowserDialog();
             fDir.Description = "请选择导出扫描件的存储文件夹";
-            if (fDir.ShowDialog() != DialogResult.OK) return;
+            if (fDir.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
             try
             {
@@ -984,7 +863,7 @@ namespace talreRel
                     saveFileDialog.Title = "生成报盘文件";
                     saveFileDialog.Filter = "Access数据库文件(*.mdb)|*.mdb";
                     saveFileDialog.FileName = GetBPExpName();
-                    if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                    if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                        utLoadWait.CreateWaitForm("正在生成报盘……");
                        
@@ -1063,7 +942,7 @@ namespace talreRel
             saveFileDialog.Title = "备份报盘数据库";
             saveFileDialog.Filter = "Access数据库(*.mdb)|*.mdb";
             saveFileDialog.FileName = "地质灾害资质数据库备份" + DateTime.Now.ToString("yyyyMMdd");
-            if (saveFileDialog.ShowDialog() == DialogResult.OK)
+            if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // This is a plain file copy of the live database, overwriting any file with the
                 // chosen name.
@@ -1096,7 +975,7 @@ namespace talreRel
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.Title = "报盘数据库还原";
                 openFileDialog.Filter = "Access数据库(*.mdb)|*.mdb";
-                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // The connection is pointed at the chosen file so GetGlbPara reads that file's
                     // row.
@@ -1141,7 +1020,7 @@ namespace talreRel
                     OpenFileDialog openFileDialog = new OpenFileDialog();
                     openFileDialog.Title = "数据库还原";
                     openFileDialog.Filter = "Access数据库文件(*.mdb)|*.mdb";
-                    if (openFileDialog.ShowDialog() != DialogResult.OK) return;
+                    if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
                     bool isSameOpTip = false;
                     string strImpDBFile = openFileDialog.FileName;
@@ -1164,6 +1043,7 @@ namespace talreRel
                     if (appInfos == null || appInfos.Count == 0)
                     {
                         utLoadWait.CloseWaitForm();
+                        DbHelperOleDb.SetConStr(AppVar.DBConnectString);
                         utMessageBox.ShowWarnning("无还原数据！");
                         return;
                     }
@@ -1213,7 +1093,7 @@ namespace talreRel
                                     if (coverWin.IsCover)
                                     {
                                         utLoadWait.CreateWaitForm("正在清除原数据……");
-                                        tlDataOpration.DelAppData(appInfo);
+                                        tlDataOpration.DelAppData(impExistAppInfos[0]);
                                     }
                                     else
                                     {
@@ -1237,7 +1117,7 @@ namespace talreRel
                                 if (isCover)
                                 {
                                     utLoadWait.SetDescription("正在清除原数据……");
-                                    tlDataOpration.DelAppData(appInfo);
+                                    tlDataOpration.DelAppData(impExistAppInfos[0]);
                                 }
                                 else
                                 {
@@ -1268,6 +1148,7 @@ namespace talreRel
 
 
                     utLoadWait.CloseWaitForm();
+                    DbHelperOleDb.SetConStr(AppVar.DBConnectString);
 
                     RefreshAppList();
 
@@ -1282,6 +1163,7 @@ namespace talreRel
                 catch (Exception ex)
                 {
                     utLoadWait.CloseWaitForm();
+                    DbHelperOleDb.SetConStr(AppVar.DBConnectString);
                     utMessageBox.ShowError("数据库文件结构不正确，无法还原！");
                     WorkLog.Trace(ex);
                 }
@@ -1310,7 +1192,7 @@ namespace talreRel
                 // in turn.
                 openFileDialog.Multiselect = true;
 
-                if (openFileDialog.ShowDialog() != DialogResult.OK) return;
+                if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
                 int impSuccCount = 0;
                 int impCounter = 1;
@@ -1434,6 +1316,7 @@ namespace talreRel
                     }
                 }
                 utLoadWait.CloseWaitForm();
+                DbHelperOleDb.SetConStr(AppVar.DBConnectString);
 
                 RefreshAppList();
 
@@ -1447,6 +1330,7 @@ namespace talreRel
             catch (Exception ex)
             {
                 utLoadWait.CloseWaitForm();
+                DbHelperOleDb.SetConStr(AppVar.DBConnectString);
                 utMessageBox.ShowError("数据库文件结构不正确，无法导入！");
                 WorkLog.Trace(ex);
             }

@@ -525,9 +525,8 @@ namespace ixtaLix.UserCtrls
             jaltaRel.Model.BAS_EMP em = null;
             DateTime nowTime = DateTime.Now;
             // Data starts at sheet row 2 because the template keeps two header rows, matching the
-            // row offset used by export. The loop stops before LastRowNum, so the last used row of
-            // the sheet is never read.
-            for (int i = 2; i < rowNum; i++)
+            // row offset used by export; LastRowNum is the last used row.
+            for (int i = 2; i <= rowNum; i++)
             {
                 NPOI.SS.UserModel.IRow row = sheet.GetRow(i);
                 if (row == null)

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using jaltaRel.DBUtility;
+using Model = jaltaRel.Model;
+using BLL = jaltaRel.BLL;
+using Xunit;
+
+namespace talreRel.Tests
+{
+    /// <summary>
+    /// The rows and files the data check and the print job open. Both jobs show the wait window (WPF) while they
+    /// run, so they are not run here; these tests hold the data they rest on.
+    /// </summary>
+    public class JobDataTests
+    {
+        [Fact]
+        public void EveryApplicationTypeHasCheckRulesOverColumnsTheirTablesHave()
+        {
+            TestDb.NewCopy();
+            BLL.ADP_CHECKRULE bRule = new BLL.ADP_CHECKRULE();
+            foreach (string appType in new[] { "1", "2", "4", "5" })
+            {
+                List<Model.ADP_CHECKRULE> rules = bRule.GetModelList("apptype = '" + appType + "'");
+                Assert.Contains(rules, r => r.RuleType == "1");
+                foreach (Model.ADP_CHECKRULE rule in rules)
+                    DbHelperOleDb.Query(string.Format("select {0} from {1} where appuid = ''", rule.ColName, rule.DataTableName));
+            }
+        }
+
+        [Fact]
+        public void OrgAttachmentKindsOfEveryTypeAreRequiredDictionaryEntries()
+        {
+            TestDb.NewCopy();
+            List<Model.MD_KCZZ_DICTIONARY> kinds = new BLL.MD_KCZZ_DICTIONARY().GetModelList("ID_PARENT_CODE='1' and Child_Class=1");
+            foreach (string where in new[] { "apptype='1' and authtype='1'", "apptype='1' and authtype='2'", "apptype='2'", "apptype='4'", "apptype='5'" })
+            {
+                List<Model.ADP_SYSBINFILE_DIC> dic = new BLL.ADP_SYSBINFILE_DIC().GetModelList(where);
+                Assert.NotEmpty(dic);
+                Assert.All(dic, d => Assert.Contains(kinds, k => k.ID_CHILD_CODE == d.ID_CHILD_CODE));
+                Assert.Contains(dic, d => kinds.Single(k => k.ID_CHILD_CODE == d.ID_CHILD_CODE).NA_CHILD_NAME.StartsWith("*"));
+            }
+        }
+
+        [Fact]
+        public void ReportTemplatesHoldTheObjectsThePrintJobFills()
+        {
+            Dictionary<string, string[]> filled = new Dictionary<string, string[]>
+            {
+                { "shouye", new[] { "tbDWMC", "tbZZLB", "tbSQDJ", "tbYZZZH", "tbSQLX", "tbTBRQN", "tbTBRQM", "tbTBRQD" } },
+                { "xs-dwjbxx", new[] { "tbDWMC", "tbFRZC", "tbSSXZQ", "tbJGDM", "tbDWJJ" } },
+                { "xs-zysbtj", new[] { "tbGCDZGJ", "tbZJHJ", "cellFJSYRHJZJ", "tbP5HJ", "tbQT" } },
+                { "xs-dwqtxx", new[] { "tbZLFZJG", "tbSGDWZMQK" } },
+                { "emp-fm", new[] { "tbSQDW", "tbYear", "tbMonth", "tbDay" } },
+                { "device-fm", new[] { "tbSQDW", "tbYear", "tbMonth", "tbDay" } },
+                { "biangeng", new[] { "tbDWMC", "tbYDWMC", "tbXDWMC", "tbXDZ" } },
+                { "buzheng", new[] { "tbDWMC", "tbYSSM" } },
+                { "zhuxiao", new[] { "tbDWMC", "tbLXR", "tbDH", "tbSJ", "tbZXYY" } },
+                { "pg-gzyj", new[] { "[Table1.xmmc]", "[Table1.SNO]" } },
+                { "fpg-gzyj", new[] { "[Table1.hte]", "[Table1.bhcc]" } },
+                { "emp-lb", new[] { "[Table1.zsh]", "[Table1.csdzfzsj]" } },
+                { "device-lb", new[] { "[Table1.sbyqmc]", "[Table1.sbyqlb]" } },
+            };
+            string dir = Path.Combine(AppContext.BaseDirectory, "fr");
+            Assert.Equal(31, Directory.GetFiles(dir, "*.frx").Length);
+            foreach (KeyValuePair<string, string[]> t in filled)
+            {
+                string frx = File.ReadAllText(Path.Combine(dir, t.Key + ".frx"));
+                foreach (string name in t.Value)
+                    Assert.Contains(name.StartsWith("[") ? "Text=\"" + name + "\"" : "Name=\"" + name + "\"", frx);
+            }
+        }
+    }
+}

@@ -218,7 +218,19 @@ namespace DevExpress.Xpf.Grid
 
     public class TreeListColumn : ColumnBase
     {
-        public DefaultBoolean AllowEditing { get; set; } = DefaultBoolean.Default;
+        private DefaultBoolean allowEditing = DefaultBoolean.Default;
+        internal TreeListControl Control;
+
+        /// <summary>True shows the focused node's value in a box to edit.</summary>
+        public DefaultBoolean AllowEditing
+        {
+            get { return allowEditing; }
+            set
+            {
+                allowEditing = value;
+                if (Control != null && Control.View != null) Control.View.Redraw();
+            }
+        }
     }
 
     public class TreeListNodeCollection : Collection<TreeListNode>
@@ -273,7 +285,24 @@ namespace DevExpress.Xpf.Grid
         public TreeListNode ParentNode { get; internal set; }
         internal TreeListNodeCollection Owner;
         internal bool Expanded;
-        public ImageSource Image { get; set; }
+        private ImageSource image;
+
+        public ImageSource Image
+        {
+            get { return image; }
+            set
+            {
+                image = value;
+                TreeListView view = Owner != null ? Owner.Root() : null;
+                if (view != null) view.Redraw();
+            }
+        }
+
+        /// <summary>Whether the node still hangs in the tree of its view.</summary>
+        internal bool InTree
+        {
+            get { return Owner != null && Owner.Contains(this) && (ParentNode == null || ParentNode.InTree); }
+        }
 
         public int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
         public bool HasChildren { get { return Nodes.Count > 0; } }
@@ -293,6 +322,7 @@ namespace DevExpress.Xpf.Grid
     public class TreeListView : DependencyObject
     {
         private TreeListNode focusedNode;
+        private bool fromTree;
         internal TreeListControl Control;
         internal readonly TreeView Tree = new TreeView();
 
@@ -302,7 +332,10 @@ namespace DevExpress.Xpf.Grid
             Tree.SelectedItemChanged += (s, e) =>
             {
                 TreeViewItem item = Tree.SelectedItem as TreeViewItem;
-                if (item != null && item.Tag != focusedNode) FocusedNode = (TreeListNode)item.Tag;
+                if (item == null || item.Tag == focusedNode) return;
+                fromTree = true;
+                FocusedNode = (TreeListNode)item.Tag;
+                fromTree = false;
             };
             Tree.MouseDoubleClick += (s, e) => { if (MouseDoubleClick != null) MouseDoubleClick(this, e); };
             Tree.PreviewMouseLeftButtonDown += (s, e) => { if (MouseLeftButtonDown != null) MouseLeftButtonDown(this, e); };
@@ -327,13 +360,14 @@ namespace DevExpress.Xpf.Grid
                 TreeListNode old = focusedNode;
                 focusedNode = value;
                 if (Control != null) Control.OnSelectedItemChanged(old == null ? null : old.Content, value == null ? null : value.Content);
-                Redraw();
+                if (!fromTree) Redraw();
             }
         }
 
+        /// <summary>Shows the nodes again; the first becomes the focused one when the focused node has left the tree.</summary>
         internal void Redraw()
         {
-            if (focusedNode == null && Nodes.Count > 0)
+            if ((focusedNode == null || !focusedNode.InTree) && Nodes.Count > 0)
             {
                 FocusedNode = Nodes[0];
                 return;
@@ -386,6 +420,12 @@ namespace DevExpress.Xpf.Grid
         }
 
         public event SelectedItemChangedEventHandler SelectedItemChanged;
+
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            foreach (TreeListColumn column in Columns) column.Control = this;
+        }
 
         internal void OnSelectedItemChanged(object oldItem, object newItem)
         {

@@ -1090,6 +1090,10 @@ namespace talreRel
                                 if (isTipOK == true)
                                 {
                                     isCover = coverWin.IsCover;
+                                    if (coverWin.IsAllSameOp)
+                                    {
+                                        isSameOpTip = true;
+                                    }
                                     if (coverWin.IsCover)
                                     {
                                         utLoadWait.CreateWaitForm("正在清除原数据……");
@@ -1100,11 +1104,6 @@ namespace talreRel
                                         // Skipped applications are left out of impSuccCount and
                                         // appear in the "not restored" count.
                                         continue;
-                                    }
-
-                                    if (coverWin.IsAllSameOp)
-                                    {
-                                        isSameOpTip = true;
                                     }
                                 }
                                 else
@@ -1261,6 +1260,10 @@ namespace talreRel
                                 if (isTipOK == true)
                                 {
                                     isCover = coverWin.IsCover;
+                                    if (coverWin.IsAllSameOp)
+                                    {
+                                        isSameOpTip = true;
+                                    }
                                     if (coverWin.IsCover)
                                     {
                                         utLoadWait.CreateWaitForm("正在清除原数据……");
@@ -1271,11 +1274,6 @@ namespace talreRel
                                     else
                                     {
                                         continue;
-                                    }
-
-                                    if (coverWin.IsAllSameOp)
-                                    {
-                                        isSameOpTip = true;
                                     }
                                 }
                                 else

@@ -26,7 +26,7 @@ namespace jaltaRel.OleDbDAL
 
 		public new bool DeleteList(string qtsblist)
 		{
-			return DbHelperOleDb.ExecuteSql("delete from BAS_ORG where qtsb in (" + qtsblist + ")") > 0;
+			return DeleteIn("qtsb", qtsblist);
 		}
 	}
 }

@@ -68,10 +68,17 @@ namespace jaltaRel.OleDbDAL
 			return DbHelperOleDb.ExecuteSql("delete from " + TableName + " where " + KeyName + "=?", new OleDbParameter("@" + KeyName, key)) > 0;
 		}
 
-		/// <summary>keylist: quoted keys separated by commas, as the callers build it.</summary>
+		/// <summary>keylist: keys separated by commas, each may be quoted.</summary>
 		public bool DeleteList(string keylist)
 		{
-			return DbHelperOleDb.ExecuteSql("delete from " + TableName + " where " + KeyName + " in (" + keylist + ")") > 0;
+			return DeleteIn(KeyName, keylist);
+		}
+
+		protected bool DeleteIn(string column, string keylist)
+		{
+			string[] keys = Array.ConvertAll(keylist.Split(','), k => k.Trim().Trim('\'').Replace("''", "'"));
+			string marks = string.Join(",", Array.ConvertAll(keys, k => "?"));
+			return Execute("delete from " + TableName + " where " + column + " in (" + marks + ")", keys) > 0;
 		}
 
 		/// <summary>The row of that key, or null when there is none.</summary>

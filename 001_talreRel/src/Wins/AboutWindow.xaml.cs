@@ -11,7 +11,7 @@ namespace talreRel.Wins
         {
             InitializeComponent();
             AssemblyName asm = Assembly.GetExecutingAssembly().GetName();
-            tbName.Text = "地质灾害防治单位资质申报系统";
+            tbName.Text = "地质灾害防治资质申报工具";
             tbVersion.Text = "版本：" + asm.Version;
         }
 

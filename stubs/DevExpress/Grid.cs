@@ -116,11 +116,15 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal DataGridColumn Show()
+        /// <summary>The column for rows of rowType: a check box for a bool field, a list for edit settings, else text.</summary>
+        internal DataGridColumn Show(Type rowType)
         {
             ComboBoxEditSettings list = EditSettings as ComboBoxEditSettings;
+            System.Reflection.PropertyInfo field = rowType == null || FieldName == null ? null : rowType.GetProperty(FieldName);
             if (list != null)
                 Shown = new DataGridComboBoxColumn { ItemsSource = list.ItemsSource, DisplayMemberPath = list.DisplayMember, SelectedValuePath = list.ValueMember, SelectedValueBinding = new Binding(FieldName) };
+            else if (field != null && field.PropertyType == typeof(bool))
+                Shown = new DataGridCheckBoxColumn { Binding = new Binding(FieldName) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged } };
             else
                 Shown = new DataGridTextColumn { Binding = new Binding(FieldName) };
             Shown.Header = Header;
@@ -174,9 +178,15 @@ namespace DevExpress.Xpf.Grid
         protected override void OnInitialized(EventArgs e)
         {
             base.OnInitialized(e);
-            foreach (GridColumn column in Columns)
-                grid.Columns.Add(column.Show());
+            ShowColumns(null);
             grid.IsReadOnly = View != null && !View.AllowEditing;
+        }
+
+        private void ShowColumns(Type rowType)
+        {
+            grid.Columns.Clear();
+            foreach (GridColumn column in Columns)
+                grid.Columns.Add(column.Show(rowType));
         }
 
         public object ItemsSource
@@ -186,6 +196,8 @@ namespace DevExpress.Xpf.Grid
             {
                 object old = itemsSource;
                 itemsSource = value;
+                Type rowType = value == null ? null : value.GetType().IsGenericType ? value.GetType().GetGenericArguments()[0] : null;
+                if (rowType != null) ShowColumns(rowType);
                 grid.ItemsSource = value as IEnumerable;
                 if (ItemsSourceChanged != null) ItemsSourceChanged(this, new ItemsSourceChangedEventArgs(this, old, value));
             }

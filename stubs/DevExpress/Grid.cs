@@ -335,6 +335,7 @@ namespace DevExpress.Xpf.Grid
     {
         private TreeListNode focusedNode;
         private bool fromTree;
+        private bool redrawPending;
         internal TreeListControl Control;
         internal readonly TreeView Tree = new TreeView();
 
@@ -376,7 +377,10 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        /// <summary>Shows the nodes again; the first becomes the focused one when the focused node has left the tree.</summary>
+        /// <summary>
+        /// The first node becomes the focused one at once when the focused node has left the tree; the nodes are
+        /// shown again once the code that changed them has run, so that they show their rows as it left them.
+        /// </summary>
         internal void Redraw()
         {
             if ((focusedNode == null || !focusedNode.InTree) && Nodes.Count > 0)
@@ -384,8 +388,14 @@ namespace DevExpress.Xpf.Grid
                 FocusedNode = Nodes[0];
                 return;
             }
-            Tree.Items.Clear();
-            foreach (TreeListNode node in Nodes) Tree.Items.Add(Item(node));
+            if (redrawPending) return;
+            redrawPending = true;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                redrawPending = false;
+                Tree.Items.Clear();
+                foreach (TreeListNode node in Nodes) Tree.Items.Add(Item(node));
+            }));
         }
 
         private TreeViewItem Item(TreeListNode node)

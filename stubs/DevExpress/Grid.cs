@@ -212,20 +212,12 @@ namespace DevExpress.Xpf.Grid
         /// <summary>The rows selected now, apart from the list they come from.</summary>
         public IList SelectedItems
         {
-            get { return new List<object>(grid.SelectedItems.Cast()); }
+            get { return new List<object>(System.Linq.Enumerable.Cast<object>(grid.SelectedItems)); }
         }
 
         public void RefreshData() { grid.Items.Refresh(); }
         public void BeginDataUpdate() { }
         public void EndDataUpdate() { grid.Items.Refresh(); }
-    }
-
-    internal static class ListExtensions
-    {
-        internal static IEnumerable<object> Cast(this IList list)
-        {
-            foreach (object o in list) yield return o;
-        }
     }
 
     public class TreeListColumn : ColumnBase

@@ -13,14 +13,19 @@ namespace jaltaRel.DBUtility
     {
         private static string connectionString = "";
 
+        private static string JetConStr(string dbFilePath)
+        {
+            return "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbFilePath + ";";
+        }
+
         public static void SetConStr(string dbFilePath)
         {
-            connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbFilePath + ";";
+            connectionString = JetConStr(dbFilePath);
         }
 
         public static void SetConStr(string dbFilePath, string userID, string password)
         {
-            connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbFilePath + ";User ID=" + userID + ";Jet OLEDB:Database Password=" + password + ";";
+            connectionString = JetConStr(dbFilePath) + "User ID=" + userID + ";Jet OLEDB:Database Password=" + password + ";";
         }
 
         public static bool TestConnect()
@@ -130,13 +135,13 @@ namespace jaltaRel.DBUtility
         /// <summary>The tables of the given file (TABLE_NAME); null when it can't be read.</summary>
         public static DataTable GetAllTable(string dbFilePath)
         {
-            return GetSchema("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbFilePath + ";", OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
+            return GetSchema(JetConStr(dbFilePath), OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
         }
 
         /// <summary>The columns of a table of the given file (COLUMN_NAME); null when it can't be read.</summary>
         public static DataTable GetAllCol(string dbFilePath, string tableName)
         {
-            return GetSchema("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbFilePath + ";", OleDbSchemaGuid.Columns, new object[] { null, null, tableName, null });
+            return GetSchema(JetConStr(dbFilePath), OleDbSchemaGuid.Columns, new object[] { null, null, tableName, null });
         }
 
         private static DataTable GetSchema(string conStr, Guid schema, object[] restrictions)

@@ -10,6 +10,7 @@ using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
+using SQLitePCL;
 
 namespace System.Data.OleDb
 {
@@ -177,29 +178,60 @@ namespace System.Data.OleDb
         public void Dispose() { }
     }
 
+    /// <summary>Reads the whole result at once, so that a computed column (one with no declared type) gets one
+    /// type for every row, as Jet gives it: the kind of its non-NULL values, text where they differ.</summary>
     public sealed class OleDbDataReader : IDisposable
     {
-        private readonly SqliteCommand cmd;
-        private readonly SqliteDataReader inner;
+        private readonly string[] names;
+        private readonly Type[] types;
+        private readonly List<object[]> rows = new List<object[]>();
+        private int current = -1;
 
         internal OleDbDataReader(SqliteCommand cmd)
         {
-            this.cmd = cmd;
-            inner = cmd.ExecuteReader();
+            using (cmd)
+            using (SqliteDataReader r = cmd.ExecuteReader())
+            {
+                names = new string[r.FieldCount];
+                types = new Type[r.FieldCount];
+                for (int i = 0; i < names.Length; i++)
+                    names[i] = r.GetName(i);
+                while (r.Read())
+                {
+                    object[] values = new object[names.Length];
+                    r.GetValues(values);
+                    rows.Add(values);
+                }
+                raw.sqlite3_prepare_v2(cmd.Connection.Handle, cmd.CommandText, out sqlite3_stmt stmt);
+                using (stmt)
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        string declared = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
+                        types[i] = declared != null ? JetSql.ClrType(declared) : ComputedType(i);
+                    }
+            }
         }
 
-        public int FieldCount { get { return inner.FieldCount; } }
-        public bool Read() { return inner.Read(); }
-        public string GetName(int i) { return inner.GetName(i); }
-        /// <summary>The Jet type of the column: Date/Time, Long, Integer, Double, OLE Object or Text.</summary>
-        public Type GetFieldType(int i) { return JetSql.ClrType(inner.GetDataTypeName(i)); }
-        public object GetValue(int i) { return JetSql.Convert(inner.GetValue(i), GetFieldType(i)); }
-        public void Close() { inner.Close(); }
-        public void Dispose()
+        private Type ComputedType(int i)
         {
-            inner.Dispose();
-            cmd.Dispose();
+            Type type = null;
+            foreach (object[] row in rows)
+            {
+                if (row[i] is DBNull) continue;
+                Type kind = row[i] is long ? typeof(int) : row[i].GetType();
+                if (type != null && type != kind) return typeof(string);
+                type = kind;
+            }
+            return type ?? typeof(string);
         }
+
+        public int FieldCount { get { return names.Length; } }
+        public bool Read() { return ++current < rows.Count; }
+        public string GetName(int i) { return names[i]; }
+        /// <summary>The Jet type of the column: Date/Time, Long, Integer, Double, OLE Object or Text.</summary>
+        public Type GetFieldType(int i) { return types[i]; }
+        public object GetValue(int i) { return JetSql.Convert(rows[current][i], types[i]); }
+        public void Dispose() { }
     }
 
     public sealed class OleDbDataAdapter

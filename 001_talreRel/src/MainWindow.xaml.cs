@@ -1075,7 +1075,9 @@ namespace talreRel
                         {
 
                             //是否存在同年度同类型申请
+                            DbHelperOleDb.SetConStr(strImpDBFile);
                             string strImpTip = GetBPImpName(appInfo);
+                            DbHelperOleDb.SetConStr(AppVar.DBConnectString);
                             // Once the user ticks "same for all", later conflicts reuse the stored
                             // isCover choice without asking again.
                             if (!isSameOpTip)
@@ -1392,7 +1394,7 @@ namespace talreRel
             {
                 string path = AppDomain.CurrentDomain.BaseDirectory + @"Help\dzbp.CHM";
                 // Opens the help file with its associated program. Any failure is ignored.
-                Process.Start(path);
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
             }
             catch { }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using jaltaRel.DBUtility;
 using Model = jaltaRel.Model;
 using BLL = jaltaRel.BLL;
@@ -41,6 +42,28 @@ namespace talreRel.Tests
                 Assert.All(dic, d => Assert.Contains(kinds, k => k.ID_CHILD_CODE == d.ID_CHILD_CODE));
                 Assert.Contains(dic, d => kinds.Single(k => k.ID_CHILD_CODE == d.ID_CHILD_CODE).NA_CHILD_NAME.StartsWith("*"));
             }
+        }
+
+        [Fact]
+        public void ConstructionApplicationWithEveryKindTheAttachmentTreeOffersMissesNone()
+        {
+            TestDb.NewCopy();
+            Model.APP_APPINFOR app = new Model.APP_APPINFOR { AppUID = "a", AppType = "1", authtype = "4", authgrade = "1", AppDate = DateTime.Now };
+            new BLL.APP_APPINFOR().Add(app);
+            new BLL.BAS_ORG().Add(new Model.BAS_ORG { OrgUID = "o", AppUID = "a", OrgName = "治理公司" });
+            List<Model.MD_KCZZ_DICTIONARY> offered = ixtaLix.Utils.utMeathod.GetAppDic(app, new BLL.MD_KCZZ_DICTIONARY().GetModelList("ID_PARENT_CODE='1' and Child_Class=1"));
+            foreach (Model.MD_KCZZ_DICTIONARY kind in offered)
+                new BLL.ADP_SYSBINFILE().Add(new Model.ADP_SYSBINFILE { binfileuid = "f" + kind.ID_CHILD_CODE, AppUID = "a", linkuid = "o", linktablename = "BAS_ORG", binfiletype = int.Parse(kind.ID_CHILD_CODE) });
+
+            // The org step of the data check, as DoCheck runs it (DoCheck itself shows the wait window).
+            Tools.tlCheck check = new Tools.tlCheck();
+            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(Tools.tlCheck).GetField("_appUID", own).SetValue(check, "a");
+            typeof(Tools.tlCheck).GetField("_appInfo", own).SetValue(check, app);
+            object must = typeof(Tools.tlCheck).GetMethod("GetMustDic", own).Invoke(check, new object[] { 1 });
+            List<Model.ADP_CHECKRULE> missing = (List<Model.ADP_CHECKRULE>)typeof(Tools.tlCheck).GetMethod("MustDicOrgCheck", own).Invoke(check, new[] { must, "BAS_ORG" });
+            Assert.Contains(offered, k => k.ID_CHILD_CODE == "6");
+            Assert.Empty(missing);
         }
 
         [Fact]

@@ -142,6 +142,7 @@ namespace ixtaLix.Windows
                 bool t= InputCheck();
                 if (!t) return;
                 t= GetInfo();
+                if (!t) return;
                 // Attachments are saved before the device row. If that save fails, nothing is
                 // written and the dialog stays open.
                 t = ucAttachmeng1.Save();

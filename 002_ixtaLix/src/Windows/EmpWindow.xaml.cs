@@ -134,6 +134,7 @@ namespace ixtaLix.Windows
                 if (!flag) return;
 
                 flag = GetInfo();
+                if (!flag) return;
 
                 // Attachments are saved before the record row; if that fails the dialog stays open
                 // and no row is written.

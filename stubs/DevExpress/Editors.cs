@@ -29,15 +29,36 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A drop-down list: EditValue is the ValueMember of the chosen row (or the chosen item's text).</summary>
+    /// <summary>
+    /// A drop-down list that takes typed text unless IsTextEditable is false: EditValue is the ValueMember of the
+    /// chosen row (or the chosen item's text, or the typed text). EditValueChanged is raised when it changes.
+    /// </summary>
     public class ComboBoxEdit : ComboBox
     {
+        private object editValue;
+
         public ComboBoxEdit()
         {
-            SelectionChanged += (s, e) => { if (EditValueChanged != null) EditValueChanged(this, new EditValueChangedEventArgs()); };
+            IsEditable = true;
+            SelectionChanged += (s, e) => OnEdited();
         }
 
         public event EditValueChangedEventHandler EditValueChanged;
+
+        /// <summary>Typed text, and text set by the code, as it changes.</summary>
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == TextProperty) OnEdited();
+        }
+
+        private void OnEdited()
+        {
+            object value = EditValue;
+            if (Equals(value, editValue)) return;
+            editValue = value;
+            if (EditValueChanged != null) EditValueChanged(this, new EditValueChangedEventArgs());
+        }
 
         public bool IsTextEditable
         {
@@ -63,26 +84,33 @@ namespace DevExpress.Xpf.Editors
             {
                 if (!string.IsNullOrEmpty(SelectedValuePath)) return SelectedValue;
                 ComboBoxItem item = SelectedItem as ComboBoxItem;
+                if (SelectedItem == null && IsEditable && Text != "") return Text;
                 return item != null ? item.Content : SelectedItem;
             }
             set
             {
-                if (!string.IsNullOrEmpty(SelectedValuePath))
+                Select(value);
+                OnEdited();
+            }
+        }
+
+        private void Select(object value)
+        {
+            if (!string.IsNullOrEmpty(SelectedValuePath))
+            {
+                SelectedValue = value;
+                return;
+            }
+            foreach (object item in Items)
+            {
+                ComboBoxItem boxItem = item as ComboBoxItem;
+                if (Equals(boxItem != null ? boxItem.Content : item, value))
                 {
-                    SelectedValue = value;
+                    SelectedItem = item;
                     return;
                 }
-                foreach (object item in Items)
-                {
-                    ComboBoxItem boxItem = item as ComboBoxItem;
-                    if (Equals(boxItem != null ? boxItem.Content : item, value))
-                    {
-                        SelectedItem = item;
-                        return;
-                    }
-                }
-                SelectedItem = null;
             }
+            SelectedItem = null;
         }
     }
 

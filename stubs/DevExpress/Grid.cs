@@ -215,9 +215,15 @@ namespace DevExpress.Xpf.Grid
             get { return new List<object>(System.Linq.Enumerable.Cast<object>(grid.SelectedItems)); }
         }
 
-        public void RefreshData() { grid.Items.Refresh(); }
+        /// <summary>Shows the rows' values again, after the edit in progress is committed (WPF refuses to refresh during one).</summary>
+        public void RefreshData()
+        {
+            grid.CommitEdit(DataGridEditingUnit.Row, true);
+            grid.Items.Refresh();
+        }
+
         public void BeginDataUpdate() { }
-        public void EndDataUpdate() { grid.Items.Refresh(); }
+        public void EndDataUpdate() { RefreshData(); }
     }
 
     public class TreeListColumn : ColumnBase
@@ -231,6 +237,7 @@ namespace DevExpress.Xpf.Grid
             get { return allowEditing; }
             set
             {
+                if (allowEditing == value) return;
                 allowEditing = value;
                 if (Control != null && Control.View != null) Control.View.Redraw();
             }
@@ -398,9 +405,16 @@ namespace DevExpress.Xpf.Grid
             bool editing = node == focusedNode && AllowEditing && column != null && column.AllowEditing == DefaultBoolean.True;
             if (editing)
             {
+                // Leaving the box writes a changed value into the row, then raises CellValueChanged.
                 TextBox box = new TextBox { MinWidth = 120 };
-                box.SetBinding(TextBox.TextProperty, new Binding(column.FieldName) { Source = node.Content, Mode = BindingMode.OneTime });
-                box.LostFocus += (s, e) => { if (CellValueChanged != null) CellValueChanged(this, new TreeListCellValueChangedEventArgs(node.Content, box.Text)); };
+                BindingExpression value = (BindingExpression)box.SetBinding(TextBox.TextProperty, new Binding(column.FieldName) { Source = node.Content, UpdateSourceTrigger = UpdateSourceTrigger.Explicit });
+                box.Loaded += (s, e) => box.Focus();
+                box.LostFocus += (s, e) =>
+                {
+                    if (!value.IsDirty) return;
+                    value.UpdateSource();
+                    if (CellValueChanged != null) CellValueChanged(this, new TreeListCellValueChangedEventArgs(node.Content, box.Text));
+                };
                 header.Children.Add(box);
             }
             else

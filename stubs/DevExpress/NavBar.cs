@@ -1,5 +1,6 @@
 // Stand-in for DevExpress WPF nav bar and PDF viewer (not served): the nav bar shows its groups and items
-// as expanders and buttons and raises the selection events; PDF rendering is not rebuilt.
+// as expanders and buttons and raises the selection events; the PDF viewer shows that a document is loaded
+// and its page count (PDF rendering is not rebuilt).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -127,10 +128,42 @@ namespace DevExpress.Xpf.NavBar
 
 namespace DevExpress.Xpf.PdfViewer
 {
-    /// <summary>Keeps the document it is given; PDF rendering is not rebuilt.</summary>
-    public class PdfViewerControl : Control
+    using System.IO;
+    using System.Windows.Media;
+    using iTextSharp.text.pdf;
+
+    /// <summary>
+    /// Shows that a document is loaded, with its page count, on a surface that takes the mouse; PDF rendering is
+    /// not rebuilt. A stream that is not a PDF throws, as loading it in the viewer does.
+    /// </summary>
+    public class PdfViewerControl : ContentControl
     {
-        public object DocumentSource { get; set; }
+        private object documentSource;
+
+        public PdfViewerControl()
+        {
+            Background = Brushes.White;
+            HorizontalContentAlignment = HorizontalAlignment.Center;
+            VerticalContentAlignment = VerticalAlignment.Center;
+        }
+
+        public object DocumentSource
+        {
+            get { return documentSource; }
+            set
+            {
+                documentSource = value;
+                Content = null;
+                Stream stream = value as Stream;
+                if (stream == null) return;
+                MemoryStream copy = new MemoryStream();
+                stream.Position = 0;
+                stream.CopyTo(copy);
+                stream.Position = 0;
+                int pages = new PdfReader(copy.ToArray()).NumberOfPages;
+                Content = new TextBlock { Text = "PDF 文档 共 " + pages + " 页\n双击用系统的 PDF 阅读程序打开", TextAlignment = TextAlignment.Center };
+            }
+        }
     }
 }
 

@@ -977,39 +977,50 @@ namespace talreRel
                 openFileDialog.Filter = "Access数据库(*.mdb)|*.mdb";
                 if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    // The connection is pointed at the chosen file so GetGlbPara reads that file's
-                    // row.
-                    DbHelperOleDb.SetConStr(openFileDialog.FileName);
-                    MGR_GLBPARA impGlbPara = utMeathod.GetGlbPara();
-                    // Files whose GlbParaUID is "10000" are refused here. Import
-                    // (bbiBaoPanImp_ItemClick) accepts only those files, so restore and import
-                    // take different files.
-                    if (impGlbPara.GlbParaUID.Equals("10000"))
+                    try
                     {
+                        // The connection is pointed at the chosen file so GetGlbPara reads that file's
+                        // row.
+                        DbHelperOleDb.SetConStr(openFileDialog.FileName);
+                        MGR_GLBPARA impGlbPara = utMeathod.GetGlbPara();
+                        // Files whose GlbParaUID is "10000" are refused here. Import
+                        // (bbiBaoPanImp_ItemClick) accepts only those files, so restore and import
+                        // take different files.
+                        if (impGlbPara.GlbParaUID.Equals("10000"))
+                        {
+                            DbHelperOleDb.SetConStr(AppVar.DBConnectString);
+                            utMessageBox.ShowError("数据库不是报盘系统备份文件，无法进行还原！");
+                            return;
+                        }
+                        // The structure is compared against the live database before anything is
+                        // overwritten.
+                        bool isAcceptBP = DBCompare.OleDBCompare(AppVar.DBConnectString, openFileDialog.FileName);
+                        if (!isAcceptBP)
+                        {
+                            DbHelperOleDb.SetConStr(AppVar.DBConnectString);
+                            utMessageBox.ShowError("数据库出现问题，无法进行还原！");
+                            return;
+                        }
+
+                        // The live file is replaced wholesale. The upgrade then brings an older
+                        // backup's schema up to date before the list is rebuilt.
+                        File.Copy(openFileDialog.FileName, AppVar.DBConnectString, true);
                         DbHelperOleDb.SetConStr(AppVar.DBConnectString);
-                        utMessageBox.ShowError("数据库不是报盘系统备份文件，无法进行还原！");
-                        return;
+
+                        tlDBUpgrade.UpgradeDB(ref curVer);
+
+                        this.RefreshAppList();
+
+                        utMessageBox.ShowTip("还原成功！");
                     }
-                    // The structure is compared against the live database before anything is
-                    // overwritten.
-                    bool isAcceptBP = DBCompare.OleDBCompare(AppVar.DBConnectString, openFileDialog.FileName);
-                    if (!isAcceptBP)
+                    catch (Exception ex)
                     {
+                        // A file that is no database, or has no parameter row, lands here: the
+                        // connection goes back to the working file.
                         DbHelperOleDb.SetConStr(AppVar.DBConnectString);
-                        utMessageBox.ShowError("数据库出现问题，无法进行还原！");
-                        return;
+                        utMessageBox.ShowError("数据库文件结构不正确，无法还原！");
+                        WorkLog.Trace(ex);
                     }
-
-                    // The live file is replaced wholesale. The upgrade then brings an older
-                    // backup's schema up to date before the list is rebuilt.
-                    File.Copy(openFileDialog.FileName, AppVar.DBConnectString, true);
-                    DbHelperOleDb.SetConStr(AppVar.DBConnectString);
-
-                    tlDBUpgrade.UpgradeDB(ref curVer);
-
-                    this.RefreshAppList();
-
-                    utMessageBox.ShowTip("还原成功！");
                 }
             }
             else if (reTipWin.DBRecoveryTypeEnum == AppEnum.DBRecoveryTypeEnum.Add)

@@ -67,6 +67,18 @@ namespace talreRel.Tests
         }
 
         [Fact]
+        public void DataCheckTakesAnAttachmentNamedWithoutADot()
+        {
+            TestDb.NewCopy();
+            new BLL.ADP_SYSBINFILEBODY().Add(new Model.ADP_SYSBINFILEBODY { contentUID = "c", binfile = new byte[] { 0xFF, 0xD8, 0, 0xFF, 0xD9 }, refcount = 1 });
+            new BLL.ADP_SYSBINFILE().Add(new Model.ADP_SYSBINFILE { binfileuid = "f", AppUID = "a", linkuid = "o", linktablename = "BAS_ORG", binfiletype = 1, binfilename = "营业执照", ContentUID = "c" });
+
+            // The attachment step of the data check, as DoCheck runs it (DoCheck itself shows the wait window).
+            object damaged = typeof(Tools.tlCheck).GetMethod("SysBinfileVaildCheck", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Tools.tlCheck(), new object[] { "a" });
+            Assert.Empty((List<Model.ADP_CHECKRULE>)damaged);
+        }
+
+        [Fact]
         public void ReportTemplatesHoldTheObjectsThePrintJobFills()
         {
             Dictionary<string, string[]> filled = new Dictionary<string, string[]>

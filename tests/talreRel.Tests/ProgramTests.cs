@@ -113,6 +113,8 @@ namespace talreRel.Tests
         {
             TestDb.NewCopy();
             AddApplication("old", "地勘院", "shared");
+            // An org attachment whose body is gone is left behind; the others come along.
+            new BLL.ADP_SYSBINFILE().Add(new Model.ADP_SYSBINFILE { binfileuid = "lost", AppUID = "old", linkuid = "org-old", linktablename = "BAS_ORG", binfiletype = 2, binfilename = "资质证书.jpg", ContentUID = "gone" });
             Model.APP_APPINFOR app = new Model.APP_APPINFOR { AppUID = "new", AppType = "3", authtype = "1", authgrade = "2" };
             Assert.True(tlDataOpration.InheritHisOrgInfo(app));
             Assert.Equal("", app.COldCertNO);
@@ -120,6 +122,9 @@ namespace talreRel.Tests
             Model.BAS_ORG org = new BLL.BAS_ORG().GetModelList("appuid='new'").Single();
             Assert.Equal("地勘院", org.OrgName);
             Assert.NotEqual("org-old", org.OrgUID);
+            Model.ADP_SYSBINFILE orgFile = new BLL.ADP_SYSBINFILE().GetModelList("appuid='new'").Single();
+            Assert.Equal(new[] { org.OrgUID, "BAS_ORG", "own-old" }, new[] { orgFile.linkuid, orgFile.linktablename, orgFile.ContentUID });
+            Assert.Equal(2, new BLL.ADP_SYSBINFILEBODY().GetModel("own-old").refcount);
 
             TestDb.NewCopy();
             Assert.False(tlDataOpration.InheritHisOrgInfo(new Model.APP_APPINFOR { AppUID = "first" }));
@@ -156,6 +161,11 @@ namespace talreRel.Tests
             Assert.Contains(written, b => b.SequenceEqual(new byte[] { 7, 7 }));
             Assert.False(tlDataOpration.ExportBinFile(new BLL.APP_APPINFOR().GetModel("A"), folder + "-missing", ref error));
             Assert.Equal("存储路径不存在，请重新设置！", error);
+
+            // An org attachment that can't be written (its name is too long for a file) fails the export.
+            new BLL.ADP_SYSBINFILE().Add(new Model.ADP_SYSBINFILE { binfileuid = "long", AppUID = "A", linkuid = "org-A", linktablename = "BAS_ORG", binfiletype = 1, binfilename = new string('证', 90) + ".pdf", ContentUID = "own-A" });
+            Assert.False(tlDataOpration.ExportBinFile(new BLL.APP_APPINFOR().GetModel("A"), folder, ref error));
+            Assert.Equal("导出单位附件失败！", error);
         }
     }
 }

@@ -454,15 +454,15 @@ namespace talreRel.Tools
                         }
                         else if (rule.ColType == "2")
                         {
-                            double d1 = Convert.ToDouble(v);
-                            // For numeric columns, zero counts as unfilled.
+                            double d1 = v is DBNull ? 0d : Convert.ToDouble(v);
+                            // For numeric columns, zero or NULL counts as unfilled.
                             if (d1 == 0d) result = "未填写";
                         }
                         else if (rule.ColType == "3")
                         {
-                            DateTime d1 = Convert.ToDateTime(v);
-                            // A date with a year below 1000 counts as unfilled. For example,
-                            // DateTime.MinValue has year 1.
+                            DateTime d1 = v is DBNull ? DateTime.MinValue : Convert.ToDateTime(v);
+                            // A date with a year below 1000, or NULL, counts as unfilled. For
+                            // example, DateTime.MinValue has year 1.
                             if (d1.Year < 1000) result = "未填写";
                         }
                     }
@@ -618,10 +618,10 @@ namespace talreRel.Tools
                 string tableName = Convert.ToString(row["linktablename"]);
                 string linkGuid = Convert.ToString(row["linkuid"]);
 
-                // The extension is taken from the first '.', so "a.b.pdf" gives ".b.pdf". Any
-                // extension containing "PDF" in any letter case goes to the PDF check, and
-                // everything else is treated as an image.
-                binFileExt = binFileName.Substring(binFileName.IndexOf("."));
+                // The extension is taken from the first '.', so "a.b.pdf" gives ".b.pdf"; a name
+                // without a dot has none. Any extension containing "PDF" in any letter case goes
+                // to the PDF check, and everything else is treated as an image.
+                binFileExt = binFileName.IndexOf(".") < 0 ? "" : binFileName.Substring(binFileName.IndexOf("."));
                 if (row["binfile"] == DBNull.Value)
                 {
                 }
@@ -719,8 +719,9 @@ namespace talreRel.Tools
                  stream = new System.IO.MemoryStream(Bytes);
                 // Copying into a second Bitmap makes the pixels get read, so damage past the
                 // header also throws and returns false.
-                Bitmap bm = new Bitmap(new Bitmap(stream));
-                return true;
+                using (Bitmap src = new Bitmap(stream))
+                using (Bitmap bm = new Bitmap(src))
+                    return true;
             }
             catch
             {

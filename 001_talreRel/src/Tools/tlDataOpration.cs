@@ -131,11 +131,11 @@ namespace talreRel.Tools
                             return false;
                         }
 
-                        // The suffix runs from the first dot, so a.b.jpg gives .b.jpg. Any suffix
-                        // containing PDF, in any case, is merged as a PDF; everything else is
-                        // inserted as an image.
+                        // The suffix runs from the first dot, so a.b.jpg gives .b.jpg, and a name
+                        // without a dot has none. Any suffix containing PDF, in any case, is
+                        // merged as a PDF; everything else is inserted as an image.
                         int iPos = binFile.binfilename.IndexOf(".");
-                        string name = binFile.binfilename.Substring(iPos);
+                        string name = iPos < 0 ? "" : binFile.binfilename.Substring(iPos);
                         string expFileName = "";
 
                         if (!name.ToUpper().Contains("PDF"))
@@ -162,8 +162,9 @@ namespace talreRel.Tools
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                errorMsg = "导出PDF失败：" + ex.Message;
             }
             finally
             {
@@ -172,7 +173,7 @@ namespace talreRel.Tools
                 doc.Close();
             }
 
-            // Reached only after an exception; errorMsg is left as it was.
+            // Reached only after an exception, whose message errorMsg now holds.
             return false;
         }
 
@@ -224,6 +225,11 @@ namespace talreRel.Tools
                 SqlText(org.OrgUID)));
 
             bool isOk = ExportBinFile2Local(appFile, lstDic, lstBinFile);
+            if (!isOk)
+            {
+                errorMsg = "导出单位附件失败！";
+                return isOk;
+            }
             // Work, staff and device attachments are exported only for application types 1 and 3.
             // The steps run in this order, and the first failure returns with its message; folders
             // and files already written stay on disk.
@@ -1184,6 +1190,9 @@ namespace talreRel.Tools
                 exsiModel.AppUID = appUID;
 
                 ADP_SYSBINFILEBODY binBody = bllBinBody.GetModel(exsiModel.ContentUID);
+                // A file whose body is missing is not copied.
+                if (binBody == null)
+                    continue;
 
                 binBody.refcount += 1;
                 flag = bllBinBody.Update(binBody);
@@ -1280,6 +1289,8 @@ namespace talreRel.Tools
             exisModel.qtsb = 0;
 
             bllOrg.Add(exisModel);
+            // The org's own attachments are linked to its OrgUID: the copies follow the new one.
+            InheritBinFile(appUID, exisModel.OrgUID, model.OrgUID, hisAppUID);
 
         }
 

@@ -105,9 +105,8 @@ namespace talreRel.Wins
             _sqdj = (AppEnum.SQDJEnum)GetEnumValue(new List<RadioButton>() { rb_sqdj_yj, rb_sqdj_jj, rb_sqdj_bj }, out sqdj);
             _appInfo.authgrade = GetEnumValue(new List<RadioButton>() { rb_sqdj_yj, rb_sqdj_jj, rb_sqdj_bj }, out sqdj).ToString();
 
-            // Concatenating the enum gives its member name, not the Chinese label, followed by the
-            // current year.
-            _sqDes = _sqlx + "(" + DateTime.Now.Year + "年)";
+            // The chosen button's label, followed by the current year, e.g. "新设(2024年)".
+            _sqDes = sqlx + "(" + DateTime.Now.Year + "年)";
 
             // Built from the buttons' Content, e.g. "评估-甲级-新设" for the default choices.
             _sqWholeDes = zzlx + "-" + sqdj + "-" + sqlx;

@@ -246,6 +246,8 @@ namespace ixtaLix.Utils
             bOrg.OrgUID = Guid.NewGuid().ToString();
 
             dBasOrg.Add(bOrg);
+            // The org's attachments are linked to its OrgUID: the copies follow the new one.
+            InheritBinFile(appUID, bOrg.OrgUID, org.OrgUID, hisAppUID);
         }
 
         #region 继承工作场所

@@ -90,6 +90,13 @@ namespace talreRel.Tests
             Assert.Equal("2", bDic.GetChildCodeID("3", "乙级"));
             Assert.Equal("", bDic.GetChildName("3", "9"));
             Assert.Equal(new[] { "1", "2", "3" }, bDic.GetModelList("ID_PARENT_CODE = '3'").Select(d => d.ID_CHILD_CODE));
+
+            // The attachment kinds of a type carry their whole key, so each is found and deleted again by it.
+            BLL.ADP_SYSBINFILE_DIC bKinds = new BLL.ADP_SYSBINFILE_DIC();
+            Model.ADP_SYSBINFILE_DIC kind = bKinds.GetModelList("apptype='1' and authtype='1' and id_child_code='3'").Single();
+            Assert.Equal(3, kind.DISPLAYORDER);
+            Assert.True(bKinds.Delete(kind.AppType, kind.AuthType, kind.ID_CHILD_CODE, kind.DISPLAYORDER));
+            Assert.Empty(bKinds.GetModelList("apptype='1' and authtype='1' and id_child_code='3'"));
         }
 
         [Fact]

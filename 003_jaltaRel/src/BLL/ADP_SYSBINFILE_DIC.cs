@@ -93,13 +93,14 @@ namespace jaltaRel.BLL
 				jaltaRel.Model.ADP_SYSBINFILE_DIC model;
 				for (int i = 0; i < rowsCount; i++)
 				{
-					// Only three columns are mapped. DISPLAYORDER and any other fields keep their
-					// default values, so these models cannot rebuild the full key for Delete or
-					// GetModel.
+					// All four key columns are mapped, so these models rebuild the full key for
+					// Delete or GetModel; a NULL DISPLAYORDER keeps the default 0.
 					model = new jaltaRel.Model.ADP_SYSBINFILE_DIC();
 					model.AppType=dt.Rows[i]["AppType"].ToString();
 					model.AuthType=dt.Rows[i]["AuthType"].ToString();
 					model.ID_CHILD_CODE=dt.Rows[i]["ID_CHILD_CODE"].ToString();
+					if (dt.Rows[i]["DISPLAYORDER"] != DBNull.Value)
+						model.DISPLAYORDER=Convert.ToInt16(dt.Rows[i]["DISPLAYORDER"]);
 					modelList.Add(model);
 				}
 			}

@@ -102,6 +102,23 @@ namespace talreRel.Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "abc");
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", utMD5.MD5File(file));
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", utMD5.GetStringMD5Value("abc"));
+            Assert.NotEqual(utMD5.GetStringMD5Value("地质灾害"), utMD5.GetStringMD5Value("治理工程"));
+        }
+
+        [Fact]
+        public void FileDataIsReadWithoutChangeAndAFolderIsEmptiedWithItsSubfolders()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            File.WriteAllBytes(Path.Combine(dir, "a.pdf"), new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(Path.Combine(dir, "sub", "b.pdf"), new byte[] { 4 });
+            object read = typeof(utMeathod).GetMethod("AuthGetFileData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new utMeathod(), new object[] { Path.Combine(dir, "a.pdf") });
+            Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])read);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(dir, "a.pdf")));
+            utMeathod.DeleteDir(dir);
+            Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
         }
 
         [Fact]

@@ -333,9 +333,8 @@ namespace ixtaLix.FReport
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Title = "保存为Excel文件";
             sfd.Filter = "Excel文件(*.xls)|*.xls";
-            // The file name comes from the current tab, but the content comes from the whole
-            // report. This throws if no tab is current, and that happens before the try block.
-            sfd.FileName = _curReportInfo.TabName;
+            // Like the content, the file name comes from the whole report.
+            sfd.FileName = _wholeReportInfo.TabName;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 try
@@ -362,7 +361,7 @@ namespace ixtaLix.FReport
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Title = "保存为Excel2007文件";
             sfd.Filter = "Excel文件(*.xlsx)|*.xlsx";
-            sfd.FileName = _curReportInfo.TabName;
+            sfd.FileName = _wholeReportInfo.TabName;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 try
@@ -386,7 +385,7 @@ namespace ixtaLix.FReport
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Title = "保存为Rich Text文件";
             sfd.Filter = "Rich Text文件(*.rtf)|*.rtf";
-            sfd.FileName = _curReportInfo.TabName;
+            sfd.FileName = _wholeReportInfo.TabName;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 try
@@ -410,7 +409,7 @@ namespace ixtaLix.FReport
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Title = "保存为Word2007文件";
             sfd.Filter = "Word2007文件(*.docx)|*.docx";
-            sfd.FileName = _curReportInfo.TabName;
+            sfd.FileName = _wholeReportInfo.TabName;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 try
@@ -434,7 +433,7 @@ namespace ixtaLix.FReport
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Title = "保存为图形文件";
             sfd.Filter = "图形文件(*.jpg)|*.jpg";
-            sfd.FileName = _curReportInfo.TabName;
+            sfd.FileName = _wholeReportInfo.TabName;
             if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 try

@@ -260,7 +260,11 @@ namespace ixtaLix.UserCtrls
                 sFilter += "|PDF文件(*.pdf)|*.pdf";
             }
             ofd.Filter = sFilter;
-            if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+            if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                AddImgEvent();
+                return;
+            }
 
             // The selection handler is detached while nodes are added, so focusing the new node at
             // the end does not fire it. It is called by hand once instead and reattached in
@@ -315,12 +319,13 @@ namespace ixtaLix.UserCtrls
                     {
                         // Images are decoded now, both to preview them and to reject unreadable
                         // files. A failed decode stops the loop; nodes already made for earlier
-                        // files of this selection stay in the tree.
+                        // files of this selection stay in the tree and count as a change.
                         svImg.Visibility = System.Windows.Visibility.Visible;
                         gridPDF.Visibility = System.Windows.Visibility.Collapsed;
                         ImageSource imgSource = utMeathod.GetImageSourceFromFile(filPath);
                         if (imgSource == null)
                         {
+                            if (newNodes.Count > 0) _isChng = true;
                             utMessageBox.ShowWarnning("文件错误，请重新上传！");
                             return;
                         }
@@ -613,7 +618,9 @@ namespace ixtaLix.UserCtrls
                         //1、保存附件
                         if (nodeCnt.BinFileBody != null)
                         {
-                            if (nodeCnt.IsUpdate)
+                            // A shared body is inserted by whichever of its nodes comes first in
+                            // the tree and updated by the others.
+                            if (_bSysBinFileBody.Exists(nodeCnt.BinFileBody.contentUID))
                             {
                                 bl = _bSysBinFileBody.Update(nodeCnt.BinFileBody);
                             }
@@ -1000,13 +1007,16 @@ namespace ixtaLix.UserCtrls
                     return;
                 }
                 if (!File.Exists(pdfPath)) return;
-                bool oped = new Process()
+                using (Process pdfProcess = new Process()
                 {
                     StartInfo = new ProcessStartInfo(pdfPath)
                     {
                         UseShellExecute = true,
                     }
-                }.Start();
+                })
+                {
+                    bool oped = pdfProcess.Start();
+                }
             }
             catch (Exception ex)
             {

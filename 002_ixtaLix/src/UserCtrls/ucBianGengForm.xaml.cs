@@ -378,7 +378,11 @@ namespace ixtaLix.UserCtrls
                     return false;
                 }
 
-                UpdateData();
+                bRst = UpdateData();
+                if (!bRst)
+                {
+                    return false;
+                }
                 // The cover page's application object replaces this form's copy and is written
                 // again, so its values take precedence over those just written by UpdateData.
                 _appInfo = ucSY1.AppInfo;
@@ -464,11 +468,10 @@ namespace ixtaLix.UserCtrls
 
             var newItem = e.NewSelectedItem as DevExpress.Xpf.Core.DXTabItem;
             // Entering the change tab writes the form to the database, then refreshes the name
-            // label from the reloaded unit.
+            // label from the reloaded unit; a failed write keeps the edits marked as unsaved.
             if (newItem.Name == this.tabItemFirst.Name)
             {
-                UpdateData();
-                _isEditChange = false;
+                if (UpdateData()) _isEditChange = false;
                 teDWMC.Text = _org.OrgName;
             }
         }

@@ -271,10 +271,12 @@ namespace ixtaLix.UserCtrls
             result = ucAttachment1.Save();
             if (!result)
                 return false;
-            // Both results are overwritten without being checked, so only the attachment and
-            // approval-form saves can stop Save from reporting success.
+            // A failed write of the application or the organisation stops Save, as a failed
+            // attachment or approval-form save does.
             result = _bAppInfo.Update(_appInfo);
-            result = _bOrg.Update(_org);
+            result = _bOrg.Update(_org) && result;
+            if (!result)
+                return false;
 
             result = ucXZSP1.Save();
             if (!result)
@@ -335,9 +337,12 @@ namespace ixtaLix.UserCtrls
             // always selected.
             if (newItem.Name == this.tabItemFirst.Name)
             {
+                // Reloading is no user edit, so it runs under the init guard.
+                _isInit = true;
                 LoadDWJBData();
                 // After the reload, the name shown is the one just saved from the first page.
                 this.teDWMC.Text = _org.OrgName;
+                _isInit = false;
             }
         }
 

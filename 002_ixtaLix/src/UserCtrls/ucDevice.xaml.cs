@@ -181,8 +181,9 @@ namespace ixtaLix.UserCtrls
                     {
                         bSuc = _bDevice.Delete(delDevice.deviceuid);
                         // Remove is by reference, so the selected object must be the same instance
-                        // held in the item source list.
-                        lstDevice.Remove(delDevice);
+                        // held in the item source list. A row whose record could not be deleted
+                        // stays.
+                        if (bSuc) lstDevice.Remove(delDevice);
 
                         //更新项目管理的试验检测仪器情况
                         UpdateDeviceStaInfo();
@@ -238,9 +239,9 @@ namespace ixtaLix.UserCtrls
                     if (bSuc)
                     {
                         bSuc = _bDevice.Delete(delDevice.deviceuid);
-                        // As with single delete, a row whose attachments could not be removed is
-                        // kept in the list.
-                        lstDevice.RemoveAt(i);
+                        // As with single delete, a row whose attachments or record could not be
+                        // removed is kept in the list.
+                        if (bSuc) lstDevice.RemoveAt(i);
                     }
                 }
 
@@ -252,6 +253,7 @@ namespace ixtaLix.UserCtrls
             }
             catch (Exception err)
             {
+                utLoadWait.CloseWaitForm();
                 WorkLog.Trace(err);
                 utMessageBox.ShowError("清空失败！");
             }

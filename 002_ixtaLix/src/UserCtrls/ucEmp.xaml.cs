@@ -197,7 +197,7 @@ namespace ixtaLix.UserCtrls
                     if (bSys)
                     {
                         bool empResult = _bEmp.Delete(emp.empuid);
-                        lstEmp.Remove(emp);
+                        if (empResult) lstEmp.Remove(emp);
                     }
                 }
 
@@ -256,7 +256,7 @@ namespace ixtaLix.UserCtrls
                     if (bSys)//相关文件成功，再删除人员信息
                     {
                         bool empResult = _bEmp.Delete(emp.empuid);
-                        lstEmp.RemoveAt(i);
+                        if (empResult) lstEmp.RemoveAt(i);
                     }
                 }
                 Utils.utLoadWait.CloseWaitForm();
@@ -266,7 +266,9 @@ namespace ixtaLix.UserCtrls
             }
             catch (Exception ex)
             {
+                Utils.utLoadWait.CloseWaitForm();
                 telleTo.WorkLog.Trace(ex);
+                Utils.utMessageBox.ShowError("清空失败！");
             }
         }
 
@@ -345,7 +347,7 @@ namespace ixtaLix.UserCtrls
                 Utils.utLoadWait.SetDescription("正在读取数据……");
                 List<jaltaRel.Model.BAS_EMP> lstImpEmps = GetEmpsFromXls(fileDialog.FileName, ref strCheckErr);
                 // Null from the reader without a message, such as a sheet with too few rows, falls
-                // through to the check below, so the check must accept that case.
+                // through to the check below, which reports that there is nothing to import.
                 if (lstImpEmps == null && !string.IsNullOrEmpty(strCheckErr))
                 {
                     Utils.utLoadWait.CloseWaitForm();
@@ -398,6 +400,11 @@ namespace ixtaLix.UserCtrls
         private bool EmpImpCheck(List<jaltaRel.Model.BAS_EMP> lstImps, ref string errorMsg)
         {
             string strError = "";
+            if (lstImps == null || lstImps.Count == 0)
+            {
+                errorMsg = "无导入数据！";
+                return false;
+            }
             foreach (var emp in lstImps)
             {
                 if (string.IsNullOrEmpty(emp.empname))
@@ -517,8 +524,8 @@ namespace ixtaLix.UserCtrls
             }
             NPOI.SS.UserModel.ISheet sheet = wk.GetSheetAt(0);
             int rowNum = sheet.LastRowNum;
-            // A sheet with fewer than three used rows returns null with no message, which the
-            // caller treats as neither an error nor an empty list.
+            // A sheet with fewer than three used rows returns null with no message; the import
+            // check then reports that there is nothing to import.
             if (rowNum < 2)
                 return null;
             List<jaltaRel.Model.BAS_EMP> lstEmps = new List<jaltaRel.Model.BAS_EMP>();

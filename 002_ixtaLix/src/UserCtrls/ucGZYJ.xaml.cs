@@ -212,7 +212,8 @@ namespace ixtaLix.UserCtrls
                             bFJ = _bOrgWork.Delete(m.WorkUID);                            
                             // Removing from the bound list while looping over SelectedItems relies
                             // on the selection being a separate collection from the data source.
-                            lstDataSource.Remove(m);
+                            // A row whose record could not be deleted stays.
+                            if (bFJ) lstDataSource.Remove(m);
                         }
                     }
 
@@ -347,10 +348,9 @@ namespace ixtaLix.UserCtrls
             List<MD_KCZZ_DICTIONARY> lstModel = null;
             if (appType == "1")
             {              
-                // Widths are multiplied from their current values, so each call widens them again.
-                // For example, 150 becomes 345 on the first call.
-                colXMMC.Width = colXMMC.Width * 2.3;
-                colYZDW.Width = colYZDW.Width * 2.3;
+                // The declared width of 150 is widened to 345, however often this runs.
+                colXMMC.Width = 150 * 2.3;
+                colYZDW.Width = 150 * 2.3;
                 colWCSJ.Width = 150;
                 colXMDJ.Width = 120;
 

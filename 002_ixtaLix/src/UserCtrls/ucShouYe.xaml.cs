@@ -108,6 +108,10 @@ namespace ixtaLix.UserCtrls
             {
                 deTBRQ.DateTime = model.AppDate;
             }
+            else
+            {
+                deTBRQ.Text = "";
+            }
         }
         private jaltaRel.Model.BAS_ORG GetOrg(string appUID)
         {
@@ -148,8 +152,8 @@ namespace ixtaLix.UserCtrls
                 teSQDW.Text = orgName;
             }
             org.OrgName = orgName;
-            _appInfo.authtype = cmbZZLB.EditValue.ToString();
-            _appInfo.authgrade = cmbZZDJ.EditValue.ToString();
+            _appInfo.authtype = Convert.ToString(cmbZZLB.EditValue);
+            _appInfo.authgrade = Convert.ToString(cmbZZDJ.EditValue);
             _appInfo.COldCertNO = teOriCertNo.Text;
             if (!string.IsNullOrEmpty(deTBRQ.Text))
             {

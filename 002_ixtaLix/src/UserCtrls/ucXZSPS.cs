@@ -186,14 +186,14 @@ namespace ixtaLix.UserCtrls
                 tbXZQ.Text = canton.ctn_name;
             }
 
-            // The handlers are detached while both combo boxes are reset to "1", then reattached
-            // in finally so they come back even if setting a value throws.
+            // The handlers are detached while both combo boxes show the stored values ("1" when
+            // none is stored), then reattached in finally so they come back even if a setter throws.
             cmbMJ.EditValueChanged -= Input_EditValueChanged;
             cmbJJCD.EditValueChanged -= Input_EditValueChanged;
             try
             {
-                cmbMJ.EditValue = "1";
-                cmbJJCD.EditValue = "1";
+                cmbMJ.EditValue = string.IsNullOrEmpty(_appInfo.SECURITYCLASS) ? "1" : _appInfo.SECURITYCLASS;
+                cmbJJCD.EditValue = string.IsNullOrEmpty(_appInfo.URGENCYLEVEL) ? "1" : _appInfo.URGENCYLEVEL;
             }
             finally
             {

@@ -182,14 +182,14 @@ namespace ixtaLix.UserCtrls
             teLXRYB.Text = _org.LinkManPostCode;//委托联系人电子邮政编码 
             teLXREmail.Text = _org.LinkManMail;//委托联系人邮箱 
             teLXRFax.Text = _org.LinkManFax;//委托联系人传真电话 
-            // The handlers are detached while both combo boxes are reset to "1", and the finally
-            // block attaches them again even if a setter throws.
+            // The handlers are detached while both combo boxes show the stored values ("1" when
+            // none is stored), and the finally block attaches them again even if a setter throws.
             cmbMJ.EditValueChanged -= Input_EditValueChanged;
             cmbJJCD.EditValueChanged -= Input_EditValueChanged;
             try
             {
-                cmbMJ.EditValue = "1";
-                cmbJJCD.EditValue = "1";
+                cmbMJ.EditValue = string.IsNullOrEmpty(_appInfo.SECURITYCLASS) ? "1" : _appInfo.SECURITYCLASS;
+                cmbJJCD.EditValue = string.IsNullOrEmpty(_appInfo.URGENCYLEVEL) ? "1" : _appInfo.URGENCYLEVEL;
             }
             finally
             {

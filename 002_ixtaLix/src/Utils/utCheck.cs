@@ -68,9 +68,8 @@ namespace ixtaLix.Utils
         {
             if (string.IsNullOrEmpty(input))
                 return true;
-            // The pattern is unanchored, so any string that contains an address-shaped part
-            // passes, including one with extra text around it.
-            const string pattern = @"[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}";
+            // The pattern is anchored, so the whole input must be the address.
+            const string pattern = @"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}$";
             return Regex.IsMatch(input, pattern);
         }
 

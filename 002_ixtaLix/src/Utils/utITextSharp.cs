@@ -123,6 +123,9 @@ namespace ixtaLix.Utils
                     // leaves blank space above and to the right.
                     pdfContent.AddTemplate(page, 0f, 0f);
                 }
+                // The imported pages are written out, so the reader can be let go.
+                pdfWriter.FreeReader(pdfRead);
+                pdfRead.Close();
                 return true;
             }
             catch (Exception e)
@@ -184,6 +187,7 @@ namespace ixtaLix.Utils
             }
             catch (Exception ex)
             {
+                telleTo.WorkLog.Trace(ex);
             }
             finally
             {

@@ -16,6 +16,12 @@ namespace ixtaLix.Utils
 
         private frmLoadWait waitForm;
 
+        // What the window is to show, and whether it is to be open, kept for a window that its
+        // thread has not built yet.
+        private string _title = "";
+        private string _desc = "";
+        private volatile bool _isShown = false;
+
         public static void CreateWaitForm(string desc)
         {
             Instance.SetTilte("请稍候");
@@ -54,6 +60,7 @@ namespace ixtaLix.Utils
         {
             try
             {
+                _isShown = true;
                 // Only the first call starts a thread. Later calls reuse the same window through
                 // OnShow instead of starting another thread.
                 if (this.newWindowThread == null)
@@ -80,7 +87,12 @@ namespace ixtaLix.Utils
             {
                 this.waitForm = new frmLoadWait();
             }
-            this.waitForm.Show();
+            // Title and description set while the window was being built are shown now, and a
+            // close asked for meanwhile keeps it hidden.
+            this.waitForm.SetTitle(_title);
+            this.waitForm.SetDescription(_desc);
+            if (_isShown)
+                this.waitForm.Show();
             // Runs this thread's message loop so the window stays responsive. The call blocks
             // until the dispatcher shuts down.
             System.Windows.Threading.Dispatcher.Run();
@@ -91,6 +103,7 @@ namespace ixtaLix.Utils
             try
             {
                 // Any exception is ignored, so closing never throws to the caller.
+                _isShown = false;
                 if (this.waitForm != null)
                     this.waitForm.OnClose();
             }
@@ -99,6 +112,7 @@ namespace ixtaLix.Utils
 
         private void SetTilte(string title)
         {
+            _title = title;
             if (this.waitForm != null)
             {
                 try
@@ -113,6 +127,7 @@ namespace ixtaLix.Utils
 
         private void SetDescInfo(string desc)
         {
+            _desc = desc;
             if (this.waitForm != null)
             {
                 try

@@ -32,10 +32,12 @@ namespace ixtaLix.Utils
                 // A missing file and any error while reading both return an empty string instead
                 // of throwing.
                 if (!File.Exists(fileName)) return string.Empty;
-                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                byte[] hashBytes = HashData(fs, algName);
-                fs.Close();
-                return byteToHexStr(hashBytes);
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                {
+                    byte[] hashBytes = HashData(fs, algName);
+                    fs.Close();
+                    return byteToHexStr(hashBytes);
+                }
             }
             catch
             {
@@ -72,12 +74,12 @@ namespace ixtaLix.Utils
         /// <returns></returns>
         public static string GetStringMD5Value(string toAlgorithmValue)
         {
-            // The string is ASCII-encoded, so each non-ASCII character becomes '?' before hashing.
-            // A null input throws.
+            // The string is UTF-8-encoded, so ASCII text hashes as its ASCII bytes and other
+            // characters keep their own bytes. A null input throws.
             MD5 mD5 = MD5.Create();
 
             //将字符编码为一个字节序列 
-            byte[] btSourceData = System.Text.Encoding.ASCII.GetBytes(toAlgorithmValue);
+            byte[] btSourceData = System.Text.Encoding.UTF8.GetBytes(toAlgorithmValue);
             byte[] btTargetData = mD5.ComputeHash(btSourceData);
 
             return byteToHexStr(btTargetData);

@@ -62,16 +62,14 @@ namespace ixtaLix.Utils
             // leave a new file behind.
             using (FileStream fs = new FileStream(fileUrl, FileMode.OpenOrCreate, FileAccess.ReadWrite))
             {
-                // The array is allocated at the file's length but never filled from the file, so
-                // it holds only zeros.
                 Byte[] byData = new Byte[fs.Length]; //创建包含了要读取的字节数组
 
-                using (BinaryWriter Write = new BinaryWriter(fs))//以二进制格式写入流的新实例   
+                using (BinaryReader Read = new BinaryReader(fs))//以二进制格式读取流的新实例
                 {
-                    // Writing starts at position 0, so the file's bytes are overwritten with zeros
-                    // of the same length before the array is returned.
-                    Write.Write(byData); //将字节数组写入流
-                    Write.Close();//关闭   
+                    // Reading starts at position 0 and fills the array with the file's bytes; the
+                    // file is left as it was.
+                    byData = Read.ReadBytes(byData.Length); //从流读取字节数组
+                    Read.Close();//关闭
                 }
                 return byData; //返回Byte型的数据
             }
@@ -276,16 +274,13 @@ namespace ixtaLix.Utils
 
             try
             {
-                // FileMode.Create truncates an existing file. Any write error is swallowed, so the
-                // caller gets no failure signal.
+                // FileMode.Create truncates an existing file. A write error is passed on to the
+                // caller.
                 newFileStream = new FileStream(fileName, FileMode.Create);
                 BinaryWriter writer = new BinaryWriter(newFileStream);
                 writer.Write(buffer);
                 writer.Close();
                 newFileStream.Close();                
-            }
-            catch
-            {
             }
             finally
             {
@@ -546,10 +541,10 @@ namespace ixtaLix.Utils
                     // A trailing separator is added so that file names can be appended directly.
                     if (aimPath[aimPath.Length - 1] != Path.DirectorySeparatorChar)
                         aimPath += Path.DirectorySeparatorChar;
-                    // GetFiles returns only files, so the Directory.Exists branch never runs;
-                    // subfolders and the folder itself are left in place. All errors are
-                    // swallowed.
-                    string[] fileList = Directory.GetFiles(aimPath);
+                    // GetFileSystemEntries returns files and subfolders; the files of subfolders are
+                    // deleted through the Directory.Exists branch, while the folders themselves are
+                    // left in place. All errors are swallowed.
+                    string[] fileList = Directory.GetFileSystemEntries(aimPath);
                     foreach (string file in fileList)
                     {
                         // 先当作目录处理如果存在这个目录就递归Delete该目录下面的文件
@@ -579,8 +574,8 @@ namespace ixtaLix.Utils
             System.Drawing.Imaging.ImageFormat format = image.RawFormat;
             using (MemoryStream ms = new MemoryStream())
             {
-                // Only JPEG, PNG, BMP, GIF and icon formats are saved; any other format leaves the
-                // stream empty and gives a zero-length array.
+                // JPEG, BMP, GIF and icon keep their format; PNG and any other format, such as a
+                // bitmap made in memory, are saved as PNG.
                 if (format.Equals(System.Drawing.Imaging.ImageFormat.Jpeg))
                 {
                     image.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -600,6 +595,10 @@ namespace ixtaLix.Utils
                 else if (format.Equals(System.Drawing.Imaging.ImageFormat.Icon))
                 {
                     image.Save(ms, System.Drawing.Imaging.ImageFormat.Icon);
+                }
+                else
+                {
+                    image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 byte[] buffer = new byte[ms.Length];
                 //Image.Save()会改变MemoryStream的Position，需要重新Seek到Begin
@@ -749,11 +748,14 @@ namespace ixtaLix.Utils
             {
                 System.IO.Stream stream = bmp.StreamSource;
                 // Works only for images loaded from a stream; images loaded from a UriSource give
-                // null. The reader closes the image's stream when it is disposed.
+                // null. A memory stream gives its bytes even after it was disposed, and the reader
+                // leaves any other stream open for the next call.
+                if (stream is MemoryStream)
+                    return ((MemoryStream)stream).ToArray();
                 if (stream != null && stream.Length > 0)
                 {
                     stream.Position = 0;
-                    using (System.IO.BinaryReader br = new System.IO.BinaryReader(stream))
+                    using (System.IO.BinaryReader br = new System.IO.BinaryReader(stream, System.Text.Encoding.UTF8, true))
                     {
                         bytedata = br.ReadBytes((int)stream.Length);
                     }

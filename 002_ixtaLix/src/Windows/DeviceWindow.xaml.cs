@@ -275,8 +275,9 @@ namespace ixtaLix.Windows
         {
             try
             {
-                // The user is offered a save before the window moves away from the current record.
-                SaveChangeValue();
+                // The user is offered a save before the window moves away from the current record;
+                // a save that fails keeps the record shown.
+                if (!SaveChangeValue()) return;
 
                 _curItemIndex--;
                 // Clamps at the first record. The previous button is also disabled at index 0.
@@ -291,18 +292,21 @@ namespace ixtaLix.Windows
                 SetBtnViewEnalbe();
 
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                telleTo.WorkLog.Trace(ex);
+                utMessageBox.ShowError(ex.Message);
+            }
         }
 
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
             try
             {
-                SaveChangeValue();
+                if (!SaveChangeValue()) return;
 
                 // The next button is disabled at the last record by SetBtnViewEnalbe. Any
-                // exception here is swallowed and the current record stays shown.
+                // exception here is reported and the current record stays shown.
                 _curItemIndex++;
 
                 _device = _ds[_curItemIndex];
@@ -313,8 +317,11 @@ namespace ixtaLix.Windows
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                telleTo.WorkLog.Trace(ex);
+                utMessageBox.ShowError(ex.Message);
+            }
         }
 
 
@@ -324,12 +331,12 @@ namespace ixtaLix.Windows
         private bool _isEditChange = false;
         private bool _isInit = false;
         /// <summary>
-        /// Attachment changes count as edits too. Answering Yes always calls Update, because
-        /// navigation only visits existing records, and then raises SaveChangeValued with the saved
-        /// device as sender. Answering No drops the modified flag, so the edits are lost when the
-        /// next record loads.
+        /// Attachment changes count as edits too. Answering Yes checks the input as the OK button
+        /// does, then calls Update, because navigation only visits existing records, and raises
+        /// SaveChangeValued with the saved device as sender; false means the save did not happen.
+        /// Answering No drops the modified flag, so the edits are lost when the next record loads.
         /// </summary>
-        private void SaveChangeValue()
+        private bool SaveChangeValue()
         {
             if (!_isEditChange)
             {
@@ -341,10 +348,10 @@ namespace ixtaLix.Windows
                 if (utMessageBox.ShowYesNo("内容已修改，是否保存?" )
                     == MessageBoxResult.Yes)
                 {
-                    GetInfo();
+                    if (!InputCheck() || !GetInfo()) return false;
 
                     _bDevice.Update(_device);
-                    ucAttachmeng1.Save();
+                    if (!ucAttachmeng1.Save()) return false;
 
                     _isEditChange = false;
 
@@ -358,7 +365,7 @@ namespace ixtaLix.Windows
                     _isEditChange = false;
                 }
             }
-
+            return true;
         }
 
         /// <summary>

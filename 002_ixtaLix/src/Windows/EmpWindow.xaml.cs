@@ -299,6 +299,10 @@ namespace ixtaLix.Windows
                 {
                     teBYSJ.Text = _emp.graduatedate.Year.ToString();
                 }
+                else
+                {
+                    teBYSJ.Text = "";
+                }
 
                 cmbDJ.EditValue = _emp.zhichenglevel;
                 cmbZY.EditValue = _emp.zhichengspecialty;
@@ -306,6 +310,10 @@ namespace ixtaLix.Windows
                 if (_emp.zhichengdate.Year > 1000)
                 {
                     dateRZSJ.Text = _emp.zhichengdate.Year.ToString();
+                }
+                else
+                {
+                    dateRZSJ.Text = "";
                 }
                 teBZ.Text = _emp.notes;
                 return true;
@@ -385,8 +393,10 @@ namespace ixtaLix.Windows
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch
+            catch (Exception exp)
             {
+                WorkLog.Trace(exp);
+                utMessageBox.ShowError(exp.Message);
             }
         }
 
@@ -407,9 +417,10 @@ namespace ixtaLix.Windows
 
                 SetBtnViewEnalbe();
             }
-            catch
+            catch (Exception exp)
             {
-
+                WorkLog.Trace(exp);
+                utMessageBox.ShowError(exp.Message);
             }
         }
 
@@ -433,7 +444,8 @@ namespace ixtaLix.Windows
                     bool flag1 = InputCheck();
                     if (!flag1) return false;
 
-                    GetInfo();
+                    flag1 = GetInfo();
+                    if (!flag1) return false;
                     // Here the row is updated before the attachments are saved, the reverse of the
                     // OK button order.
                     _bEmp.Update(_emp);

@@ -110,11 +110,14 @@ namespace ixtaLix.Windows
             _isInit = true;
             teXMMC.Text = orgWork.projectname;
             teYZDW.Text = orgWork.yzdw;
-            // Only a year above 1000 is shown; this skips a default or placeholder date such as
-            // DateTime.MinValue (year 1), leaving the year and month boxes empty.
+            // Only a year above 1000 is shown; a default or placeholder date such as
+            // DateTime.MinValue (year 1) empties the year and month boxes.
             if (orgWork.wcsj.Year > 1000) {
                 teWCSJY.Text = orgWork.wcsj.Year.ToString();
                 teWCSJM.Text = orgWork.wcsj.Month.ToString();
+            } else {
+                teWCSJY.Text = "";
+                teWCSJM.Text = "";
             }
             // A contract value of zero or less is shown as an empty box rather than "0".
             if (orgWork.hte>0)
@@ -418,7 +421,10 @@ namespace ixtaLix.Windows
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch { }
+            catch (Exception ef)
+            {
+                utMessageBox.ShowError(ef.Message);
+            }
         }
 
         private void btnNext_Click(object sender, RoutedEventArgs e)
@@ -428,7 +434,7 @@ namespace ixtaLix.Windows
                 bool success = SaveChangeValue();
                 if (!success) return;
                 // There is no upper clamp here; the button state from SetBtnViewEnalbe keeps the
-                // index in range, and the catch swallows any out-of-range access.
+                // index in range, and the catch reports any out-of-range access.
                 _curItemIndex++;
                 _orgWork = _ds[_curItemIndex];
                 if (RelGridControl != null)
@@ -436,7 +442,10 @@ namespace ixtaLix.Windows
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch { }
+            catch (Exception ef)
+            {
+                utMessageBox.ShowError(ef.Message);
+            }
         }
 
         /// <summary>
@@ -454,6 +463,8 @@ namespace ixtaLix.Windows
             {
                 if (utMessageBox.ShowYesNo("内容已修改，是否保存?") == MessageBoxResult.Yes)
                 {
+                    // The input is checked as the OK button checks it before it is read.
+                    if (!InputCheck()) return false;
                     GetGZYJValue();
                     // Navigation always updates, never adds, since only records already in the
                     // list can be stepped through.

@@ -115,11 +115,16 @@ namespace ixtaLix.Windows
             teXMMC.Text = orgWork.projectname;
             teYZDW.Text = orgWork.yzdw;
             // A year of 1000 or less is treated as unset (for example, a default DateTime of year
-            // 1), so the year and month boxes stay empty.
+            // 1), so the year and month boxes are emptied.
             if (orgWork.wcsj.Year > 1000)
             {
                 teWCSJY.Text = orgWork.wcsj.Year.ToString();
                 teWCSJM.Text = orgWork.wcsj.Month.ToString();
+            }
+            else
+            {
+                teWCSJY.Text = "";
+                teWCSJM.Text = "";
             }
 
             // The combo box edits dj when authtype is "1" and xmgm otherwise, and GetGZYJValue
@@ -258,8 +263,9 @@ namespace ixtaLix.Windows
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch
+            catch (Exception ex)
             {
+                utMessageBox.ShowError(ex.Message);
             }
         }
         #endregion
@@ -273,16 +279,17 @@ namespace ixtaLix.Windows
                 if (!c)
                     return;
                 _curItemIndex++;
-                // There is no upper clamp here. Running past the end throws, and the empty catch
-                // swallows the error after the save prompt has already run.
+                // There is no upper clamp here. Running past the end throws, and the catch shows
+                // the error after the save prompt has already run.
                 _orgWork = _ds[_curItemIndex];
                 if (RelGridControl != null)
                     RelGridControl.SelectedItem = _orgWork;
                 UpdateData();
                 SetBtnViewEnalbe();
             }
-            catch
+            catch (Exception ex)
             {
+                utMessageBox.ShowError(ex.Message);
             }
         }
         #endregion

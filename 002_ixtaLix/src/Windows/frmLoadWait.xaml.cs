@@ -71,8 +71,9 @@ namespace ixtaLix.Windows
             {
                 this.tbDesc.Text = text;
                 // The window is sized to fit the message plus fixed room for the icon and margins;
-                // ActualWidth may still hold the previous text's layout width.
-                this.Width = 50 + tbDesc.ActualWidth + 130;
+                // the text is measured now, as ActualWidth still holds the previous text's layout.
+                tbDesc.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                this.Width = 50 + tbDesc.DesiredSize.Width + 130;
                 // Pumps pending messages so the new text is drawn even when the UI thread is busy.
                 WpfApplication.DoEvents();
             }

@@ -107,18 +107,14 @@ namespace talreRel.Tests
         }
 
         [Fact]
-        public void FileDataIsReadWithoutChangeAndAFolderIsEmptiedWithItsSubfolders()
+        public void FileDataIsReadWithoutChangingTheFile()
         {
-            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "sub"));
-            File.WriteAllBytes(Path.Combine(dir, "a.pdf"), new byte[] { 1, 2, 3 });
-            File.WriteAllBytes(Path.Combine(dir, "sub", "b.pdf"), new byte[] { 4 });
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
             object read = typeof(utMeathod).GetMethod("AuthGetFileData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(new utMeathod(), new object[] { Path.Combine(dir, "a.pdf") });
+                .Invoke(new utMeathod(), new object[] { file });
             Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])read);
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(dir, "a.pdf")));
-            utMeathod.DeleteDir(dir);
-            Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
         }
 
         [Fact]

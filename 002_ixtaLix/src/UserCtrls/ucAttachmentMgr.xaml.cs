@@ -372,8 +372,8 @@ namespace ixtaLix.UserCtrls
                     string fjName = System.IO.Path.GetFileNameWithoutExtension(filPath);
 
                     MD_KCZZ_DICTIONARY cnt = new MD_KCZZ_DICTIONARY();
-                    // A reused body is marked so that Save updates its refcount instead of
-                    // inserting it again.
+                    // A reused body is marked as such; Save itself inserts or updates a body by
+                    // whether it is stored yet.
                     cnt.IsUpdate = bdl;
                     cnt.BinFile = binFJ;
                     cnt.BinFileBody = fjBody;

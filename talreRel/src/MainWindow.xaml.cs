@@ -74,7 +74,7 @@ namespace talreRel
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             AppVar.LoadWait = this.gridLoad;
-            AppVar.LoadWaitTile = this.tbTitle;
+            AppVar.LoadWaitTitle = this.tbTitle;
             AppVar.LoadWaitDesc = this.tbDesc;
 
             // The handler stays off until the list is built, and finally re-attaches it even when
@@ -541,8 +541,8 @@ namespace talreRel
 
         private ucBianGengForm GetBianGengForm(jaltaRel.Model.APP_APPINFOR appInfo)
         {
-            ucBianGengForm cwf = new ucBianGengForm();
-            return cwf;
+            ucBianGengForm ucBG = new ucBianGengForm();
+            return ucBG;
         }
 
         private void bbiSave_ItemClick(object sender, ItemClickEventArgs e)
@@ -688,7 +688,7 @@ namespace talreRel
                 }
 
                 ReportInfo rpInfo = null;
-                // rpInfo is filled through ref and may stay null. In that case the window opens
+                // rpInfo is filled through out and may stay null. In that case the window opens
                 // without a tab name.
                 List<ReportGroup> rpGroups = utPrintReport.GetPrintReportInfo(this._AppInfo, out rpInfo,_curPath);
 
@@ -1414,8 +1414,8 @@ namespace talreRel
         {
             try
             {
-                talreRel.Wins.AboutWindow debitWin = new talreRel.Wins.AboutWindow();
-                debitWin.ShowDialog();
+                talreRel.Wins.AboutWindow aboutWin = new talreRel.Wins.AboutWindow();
+                aboutWin.ShowDialog();
             }
             catch (Exception ex)
             {

@@ -10,7 +10,7 @@ namespace talreRel.AppMain
         /// Null until assigned; static, so one indicator is shared process-wide.
         /// </summary>
         public static System.Windows.Controls.Grid LoadWait =null;
-        public static System.Windows.Controls.TextBlock LoadWaitTile = null;
+        public static System.Windows.Controls.TextBlock LoadWaitTitle = null;
         public static System.Windows.Controls.TextBlock LoadWaitDesc = null;
     }
 }

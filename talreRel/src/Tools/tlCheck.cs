@@ -674,7 +674,7 @@ namespace talreRel.Tools
             {
                 for (int page = 1; page <= reader.NumberOfPages; page++)
                 {
-                    string ss = iTextSharp.text.pdf.parser.PdfTextExtractor.GetTextFromPage(reader, page);
+                    iTextSharp.text.pdf.parser.PdfTextExtractor.GetTextFromPage(reader, page);
                 }
             }
             catch
@@ -700,9 +700,9 @@ namespace talreRel.Tools
             bool goodBytes = false;
             // A quick tail check: if the last two bytes match a known image ending, the file
             // passes without being decoded. Otherwise it falls back to a full decode.
-            int len1 = bytes[bytes.Length - 2];
-            int len2 = bytes[bytes.Length - 1];
-            if ((len1 == 255 && len2 == 217) || (len1 == 96 && len2 == 130)) //检测图片结尾字节：JPG为255,217，PNG为96,130
+            int secondLastByte = bytes[bytes.Length - 2];
+            int lastByte = bytes[bytes.Length - 1];
+            if ((secondLastByte == 255 && lastByte == 217) || (secondLastByte == 96 && lastByte == 130)) //检测图片结尾字节：JPG为255,217，PNG为96,130
                 goodBytes = true;
             if (!goodBytes)
             {
@@ -735,38 +735,38 @@ namespace talreRel.Tools
 
         public static ADP_CHECKRULE GetBinFileDesc(string binFileName, string linkTableName, string linkGuid,string errorDesc)
         {
-            string name1 = "";//实体名称
-            string name2 = "";//实体描述
+            string nameSql = "";//实体名称
+            string entityDesc = "";//实体描述
             ADP_CHECKRULE rule = null;
             // Table names are matched case-insensitively. BAS_ORG returns straight away with no
             // name lookup. The other tables look up the linked record's name for the description.
             switch (linkTableName.ToUpper())
             {
                 case "BAS_ORG":
-                    name2 = "单位";
+                    entityDesc = "单位";
                     rule = new ADP_CHECKRULE()
                     {
                         RuleTypeDesc = "附件浏览",
-                        ColNameDesc = string.Format("{0}【附件】-{1}", name2, binFileName),
+                        ColNameDesc = string.Format("{0}【附件】-{1}", entityDesc, binFileName),
                         CheckResults = errorDesc
                     };
 
                     return rule;
                 case "BAS_ORGWORK":
-                    name1 = "select projectname from BAS_ORGWORK where workuid='" + SqlText(linkGuid) + "'";
-                    name2 = "工作业绩";
+                    nameSql = "select projectname from BAS_ORGWORK where workuid='" + SqlText(linkGuid) + "'";
+                    entityDesc = "工作业绩";
                     break;
                 case "BAS_EMP":
-                    name1 = "select empname from bas_emp where empuid ='" + SqlText(linkGuid) + "'";
-                    name2 = "单位人员";
+                    nameSql = "select empname from bas_emp where empuid ='" + SqlText(linkGuid) + "'";
+                    entityDesc = "单位人员";
                     break;
                 case "BAS_DEVICE":
-                    name1 = "select devicename from BAS_DEVICE where deviceuid ='" + SqlText(linkGuid) + "'";
-                    name2 = "设备仪器";
+                    nameSql = "select devicename from BAS_DEVICE where deviceuid ='" + SqlText(linkGuid) + "'";
+                    entityDesc = "设备仪器";
                     break;
             }
 
-            DataSet ds1 = jaltaRel.DBUtility.DbHelperOleDb.Query(name1);
+            DataSet ds1 = jaltaRel.DBUtility.DbHelperOleDb.Query(nameSql);
             // If the linked record or its name cannot be found, a "无附件" entry is returned in place
             // of the requested errorDesc.
             if (ds1 == null || ds1.Tables.Count == 0 || ds1.Tables[0].Rows.Count == 0 || ds1.Tables[0].Rows[0][0] == DBNull.Value)
@@ -784,7 +784,7 @@ namespace talreRel.Tools
             rule = new ADP_CHECKRULE()
             {
                 RuleTypeDesc = "附件浏览",
-                ColNameDesc = string.Format("{0}【{1}】-{2}", name2, tName, binFileName),
+                ColNameDesc = string.Format("{0}【{1}】-{2}", entityDesc, tName, binFileName),
                 CheckResults = errorDesc
             };
 
@@ -800,7 +800,6 @@ namespace talreRel.Tools
         //附件上传检查
         private List<ADP_CHECKRULE> BinFileUpCheck()
         {
-            int cnt = 1;
             string linkTableName = "";
             List<ADP_CHECKRULE> lstError = new List<ADP_CHECKRULE>();
             try
@@ -808,10 +807,10 @@ namespace talreRel.Tools
                 utLoadWait.SetDescription("正在进行申请书附件上传检查……");
                 //2.1单位附件
                 linkTableName = "BAS_ORG";
-                // cnt is 1 here, so the unit attachments use dictionary class 1. Unit attachments
+                // The unit attachments use dictionary class 1. Unit attachments
                 // are checked for every type, but the work, staff and device attachments only for
                 // types "1" and "3".
-                List<MD_KCZZ_DICTIONARY> lstMustDic = GetMustDic(cnt);
+                List<MD_KCZZ_DICTIONARY> lstMustDic = GetMustDic(1);
                 List<ADP_CHECKRULE> lstRule = MustDicOrgCheck(lstMustDic, linkTableName);
                 if (lstRule != null && lstRule.Count > 0) lstError.AddRange(lstRule);
 
@@ -1089,8 +1088,8 @@ namespace talreRel.Tools
         {
             // The code is converted to an int so binfiletype is compared as a number. A code that
             // is not numeric throws FormatException.
-            var cnt2 = System.Convert.ToInt32(smjClass);
-            string where = string.Format("appuid='{0}' and linkuid='{1}' and linktablename='{2}' and binfiletype={3}", SqlText(this._appUID), SqlText(linkUID), SqlText(linkTableName), cnt2);
+            int binFileType = System.Convert.ToInt32(smjClass);
+            string where = string.Format("appuid='{0}' and linkuid='{1}' and linktablename='{2}' and binfiletype={3}", SqlText(this._appUID), SqlText(linkUID), SqlText(linkTableName), binFileType);
             List<ADP_SYSBINFILE> lst = _bSysBinFile.GetModelList(where);
             // Returns a presence flag of 0 or 1, not the number of files.
             if (lst == null || lst.Count == 0) return 0;

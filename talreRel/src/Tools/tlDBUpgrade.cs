@@ -103,12 +103,12 @@ namespace talreRel.Tools
             int rowCounts = dt.Rows.Count;
 
 
-            int tagTbIndexes = dt.Columns.IndexOf("TABLE_NAME");
+            int tableNameIndex = dt.Columns.IndexOf("TABLE_NAME");
             List<string> tbValues = new List<string>();
             for (int i = 0; i < rowCounts; ++i)
             {
                 DataRow dr = dt.Rows[i];
-                string tmpTB = dr.ItemArray.GetValue(tagTbIndexes).ToString();
+                string tmpTB = dr.ItemArray.GetValue(tableNameIndex).ToString();
                 tbValues.Add(tmpTB.ToUpper());
             }
             return tbValues;

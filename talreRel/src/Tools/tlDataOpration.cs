@@ -58,11 +58,7 @@ namespace talreRel.Tools
                 "BAS_ORG",
                 SqlText(org.OrgUID)));
 
-            bool isOk = ExportOrg2PDF(filePath, lstDic, lstBinFile, ref errorMsg);
-            if (!isOk)
-                return false;
-
-            return true;
+            return ExportOrg2PDF(filePath, lstDic, lstBinFile, ref errorMsg);
         }
 
         /// <summary>
@@ -120,7 +116,6 @@ namespace talreRel.Tools
                     }
 
 
-                    int iFile = 1;
                     foreach (ADP_SYSBINFILE binFile in lst)
                     {
                         ADP_SYSBINFILEBODY binBody = bllBinBody.GetModel(binFile.ContentUID);
@@ -136,11 +131,10 @@ namespace talreRel.Tools
                         // merged as a PDF; everything else is inserted as an image.
                         int iPos = binFile.binfilename.IndexOf(".");
                         string name = iPos < 0 ? "" : binFile.binfilename.Substring(iPos);
-                        string expFileName = "";
 
                         if (!name.ToUpper().Contains("PDF"))
                         {
-                            isOk = ixtaLix.Utils.utITextSharp.InsertImage(doc, expFileName, binBody.binfile);
+                            isOk = ixtaLix.Utils.utITextSharp.InsertImage(doc, "", binBody.binfile);
                         }
                         else
                         {
@@ -151,8 +145,6 @@ namespace talreRel.Tools
                             errorMsg = "附件导出失败：" + binFile.binfilename;
                             return false;
                         }
-
-                        iFile++;
 
                     }
 
@@ -416,7 +408,7 @@ namespace talreRel.Tools
             foreach (MD_KCZZ_DICTIONARY dic in lstDic)
             {
                 string dirName = ixtaLix.Utils.utMeathod.GetValidFileName(dic.NA_CHILD_NAME);
-                string bomFile = fileDir + "\\" + index + "_" + dirName + "_";
+                string filePrefix = fileDir + "\\" + index + "_" + dirName + "_";
                 index++;
 
                 // ID_CHILD_CODE must parse as an integer, or Convert.ToInt32 throws; this method
@@ -437,7 +429,7 @@ namespace talreRel.Tools
                     }
 
                     string fileName = ixtaLix.Utils.utMeathod.GetValidFileName(binFile.binfilename);
-                    string expFileName = bomFile + fileName;
+                    string expFileName = filePrefix + fileName;
 
                     expFileName = ixtaLix.Utils.utMeathod.GetExpBinFileName(expFileName);
                     isOk = ixtaLix.Utils.utMeathod.Byte2File(binBody.binfile, expFileName);
@@ -504,9 +496,6 @@ namespace talreRel.Tools
         {
             try
             {
-                jaltaRel.BLL.BAS_DEVICE bllDevice = new jaltaRel.BLL.BAS_DEVICE();
-                jaltaRel.BLL.BAS_EMP bllEmp = new jaltaRel.BLL.BAS_EMP();
-                jaltaRel.BLL.BAS_ORGWORK bllOrgWork = new jaltaRel.BLL.BAS_ORGWORK();
 
                 string zzlx = appInfo.authtype;
                 string sqlx = appInfo.AppType;   //查询相同的申请类型
@@ -616,7 +605,6 @@ namespace talreRel.Tools
             jaltaRel.BLL.BAS_DEVICE bllDevice = new jaltaRel.BLL.BAS_DEVICE();
             jaltaRel.BLL.ADP_SYSBINFILE bllBinFile = new jaltaRel.BLL.ADP_SYSBINFILE();
             jaltaRel.BLL.ADP_SYSBINFILEBODY bllBinBody = new jaltaRel.BLL.ADP_SYSBINFILEBODY();
-            jaltaRel.BLL.MGR_GLBPARA bllGLB = new jaltaRel.BLL.MGR_GLBPARA();
             errorMsg = "";
 
             try
@@ -705,7 +693,6 @@ namespace talreRel.Tools
             jaltaRel.BLL.BAS_DEVICE bllDevice = new jaltaRel.BLL.BAS_DEVICE();
             jaltaRel.BLL.ADP_SYSBINFILE bllBinFile = new jaltaRel.BLL.ADP_SYSBINFILE();
             jaltaRel.BLL.ADP_SYSBINFILEBODY bllBinBody = new jaltaRel.BLL.ADP_SYSBINFILEBODY();
-            jaltaRel.BLL.MGR_GLBPARA bllGLB = new jaltaRel.BLL.MGR_GLBPARA();
 
             try
             {
@@ -812,9 +799,6 @@ namespace talreRel.Tools
         {
             try
             {
-                jaltaRel.BLL.BAS_DEVICE bllDevice = new jaltaRel.BLL.BAS_DEVICE();
-                jaltaRel.BLL.BAS_EMP bllEmp = new jaltaRel.BLL.BAS_EMP();
-                jaltaRel.BLL.BAS_ORGWORK bllOrgWork = new jaltaRel.BLL.BAS_ORGWORK();
                 string zzlx = appInfo.authtype;
                 string sqlx = appInfo.AppType;
                 string sqdj = appInfo.authgrade;
@@ -1036,9 +1020,7 @@ namespace talreRel.Tools
             jaltaRel.BLL.BAS_DEVICE bllDevice = new jaltaRel.BLL.BAS_DEVICE();
             jaltaRel.BLL.BAS_EMP bllEmp = new jaltaRel.BLL.BAS_EMP();
             jaltaRel.BLL.BAS_ORGWORK bllOrgWork = new jaltaRel.BLL.BAS_ORGWORK();
-            string zzlx = appInfo.authtype;
             string sqlx = appInfo.AppType;
-            string sqdj = appInfo.authgrade;
 
             // The first match supplies the application fields, attachments and organization.
             // Devices, staff and work records are gathered from every match.
@@ -1178,25 +1160,24 @@ namespace talreRel.Tools
             if (lstBin == null || lstBin.Count == 0)
                 return;
 
-            bool flag = false;
             foreach (ADP_SYSBINFILE model in lstBin)
             {
                 // The copy gets a new binfileuid and the new owner but keeps ContentUID, so the
                 // body is shared rather than duplicated. Its refcount rises by one per copy, and
                 // DelAppData relies on that count to decide when to delete the body.
-                ADP_SYSBINFILE exsiModel = bllBinFile.Copy(model);
-                exsiModel.binfileuid = Guid.NewGuid().ToString();
-                exsiModel.linkuid = linkUID;
-                exsiModel.AppUID = appUID;
+                ADP_SYSBINFILE newModel = bllBinFile.Copy(model);
+                newModel.binfileuid = Guid.NewGuid().ToString();
+                newModel.linkuid = linkUID;
+                newModel.AppUID = appUID;
 
-                ADP_SYSBINFILEBODY binBody = bllBinBody.GetModel(exsiModel.ContentUID);
+                ADP_SYSBINFILEBODY binBody = bllBinBody.GetModel(newModel.ContentUID);
                 // A file whose body is missing is not copied.
                 if (binBody == null)
                     continue;
 
                 binBody.refcount += 1;
-                flag = bllBinBody.Update(binBody);
-                flag = bllBinFile.Add(exsiModel);
+                bllBinBody.Update(binBody);
+                bllBinFile.Add(newModel);
 
             }
 
@@ -1216,81 +1197,81 @@ namespace talreRel.Tools
             if (model == null)
                 return;
 
-            BAS_ORG exisModel = bllOrg.Copy(model);
+            BAS_ORG newModel = bllOrg.Copy(model);
             // Nothing is added when the copy fails.
-            if (exisModel == null)
+            if (newModel == null)
                 return;
 
-            exisModel.AppUID = appUID;
+            newModel.AppUID = appUID;
             // A fresh OrgUID keeps the copy distinct from the source row.
-            exisModel.OrgUID = Guid.NewGuid().ToString();
+            newModel.OrgUID = Guid.NewGuid().ToString();
 
 
-            exisModel.gcdzgj = 0;
-            exisModel.gcdzzj = 0;
-            exisModel.gcdzcj = 0;
+            newModel.gcdzgj = 0;
+            newModel.gcdzzj = 0;
+            newModel.gcdzcj = 0;
             // Per-level counts start at zero in the new organization, while the total keeps the
             // source's sum. E.g. source gcdzgj 2, gcdzzj 3, gcdzcj 1 gives gcdzzongj 6 with the
             // three set to 0. Each group below follows the same pattern.
-            exisModel.gcdzzongj = model.gcdzgj + model.gcdzzj + model.gcdzcj;
+            newModel.gcdzzongj = model.gcdzgj + model.gcdzzj + model.gcdzcj;
 
-            exisModel.swdzgj = 0;
-            exisModel.swdzzj = 0;
-            exisModel.swdzcj = 0;
-            exisModel.swdzzongj = model.swdzgj + model.swdzzj + model.swdzcj;
+            newModel.swdzgj = 0;
+            newModel.swdzzj = 0;
+            newModel.swdzcj = 0;
+            newModel.swdzzongj = model.swdzgj + model.swdzzj + model.swdzcj;
 
-            exisModel.hjdzgj = 0;
-            exisModel.hjdzzj = 0;
-            exisModel.hjdzcj = 0;
-            exisModel.hjdzzongj = model.hjdzzj + model.hjdzgj + model.hjdzcj;
+            newModel.hjdzgj = 0;
+            newModel.hjdzzj = 0;
+            newModel.hjdzcj = 0;
+            newModel.hjdzzongj = model.hjdzzj + model.hjdzgj + model.hjdzcj;
 
-            exisModel.ytgcgj = 0;
-            exisModel.ytgczj = 0;
-            exisModel.ytgccj = 0;
-            exisModel.ytgczongj = model.ytgczj + model.ytgcgj + model.ytgccj;
+            newModel.ytgcgj = 0;
+            newModel.ytgczj = 0;
+            newModel.ytgccj = 0;
+            newModel.ytgczongj = model.ytgczj + model.ytgcgj + model.ytgccj;
 
-            exisModel.jgsjgj = 0;
-            exisModel.jgsjzj = 0;
-            exisModel.jgsjcj = 0;
-            exisModel.jgsjzongj = model.jgsjgj + model.jgsjzj + model.jgsjcj;
+            newModel.jgsjgj = 0;
+            newModel.jgsjzj = 0;
+            newModel.jgsjcj = 0;
+            newModel.jgsjzongj = model.jgsjgj + model.jgsjzj + model.jgsjcj;
 
-            exisModel.gcclgj = 0;
-            exisModel.gcclzj = 0;
-            exisModel.gcclcj = 0;
-            exisModel.gcclzongj = model.gcclzj + model.gcclgj + model.gcclcj;
+            newModel.gcclgj = 0;
+            newModel.gcclzj = 0;
+            newModel.gcclcj = 0;
+            newModel.gcclzongj = model.gcclzj + model.gcclgj + model.gcclcj;
 
-            exisModel.gcysgj = 0;
-            exisModel.gcyszj = 0;
-            exisModel.gcyscj = 0;
-            exisModel.gcyszongj = model.gcysgj + model.gcyszj + model.gcyscj;
+            newModel.gcysgj = 0;
+            newModel.gcyszj = 0;
+            newModel.gcyscj = 0;
+            newModel.gcyszongj = model.gcysgj + model.gcyszj + model.gcyscj;
 
-            exisModel.qtxggj = 0;
-            exisModel.qtxgzj = 0;
-            exisModel.qtxgcj = 0;
-            exisModel.qtxgzongj = model.qtxgzj + model.qtxggj + model.qtxgcj;
+            newModel.qtxggj = 0;
+            newModel.qtxgzj = 0;
+            newModel.qtxgcj = 0;
+            newModel.qtxgzongj = model.qtxgzj + model.qtxggj + model.qtxgcj;
 
-            exisModel.y5gj = 0;
-            exisModel.y5zj = 0;
-            exisModel.y5cj = 0;
-            exisModel.y5zongj = model.y5zj + model.y5gj + model.y5cj;
+            newModel.y5gj = 0;
+            newModel.y5zj = 0;
+            newModel.y5cj = 0;
+            newModel.y5zongj = model.y5zj + model.y5gj + model.y5cj;
 
             // These counts all start at zero for the new organization.
-            exisModel.ywdcsb = 0;
-            exisModel.jccssb = 0;
-            exisModel.jsjjztsb = 0;
-            exisModel.cldwsb = 0;
-            exisModel.wtztsb = 0;
-            exisModel.gzccsb = 0;
-            exisModel.zljcsb = 0;
-            exisModel.hntjbsb = 0;
-            exisModel.gjzzsb = 0;
-            exisModel.dzsb = 0;
-            exisModel.sjsb = 0;
-            exisModel.qtsb = 0;
+            newModel.ywdcsb = 0;
+            newModel.jccssb = 0;
+            newModel.jsjjztsb = 0;
+            newModel.cldwsb = 0;
+            newModel.wtztsb = 0;
+            newModel.gzccsb = 0;
+            newModel.zljcsb = 0;
+            newModel.hntjbsb = 0;
+            newModel.gjzzsb = 0;
+            newModel.dzsb = 0;
+            newModel.sjsb = 0;
+            newModel.qtsb = 0;
 
-            bllOrg.Add(exisModel);
+            bllOrg.Add(newModel);
             // The org's own attachments are linked to its OrgUID: the copies follow the new one.
-            InheritBinFile(appUID, exisModel.OrgUID, model.OrgUID, hisAppUID);
+            InheritBinFile(appUID, newModel.OrgUID, model.OrgUID, hisAppUID);
 
         }
 
@@ -1307,17 +1288,17 @@ namespace talreRel.Tools
             if (lstModel == null)
                 return;
 
-            BAS_ORGWORK exisModel = null;
+            BAS_ORGWORK newModel = null;
             foreach (BAS_ORGWORK model in lstModel)
             {
-                exisModel = bllOrgWork.Copy(model);
-                exisModel.AppUID = appUID;
+                newModel = bllOrgWork.Copy(model);
+                newModel.AppUID = appUID;
                 // The copied work record gets a new WorkUID, and its attachments are then
                 // re-linked from the old WorkUID to the new one.
-                exisModel.WorkUID = Guid.NewGuid().ToString();
-                bllOrgWork.Add(exisModel);
+                newModel.WorkUID = Guid.NewGuid().ToString();
+                bllOrgWork.Add(newModel);
 
-                InheritBinFile(appUID, exisModel.WorkUID, model.WorkUID, model.AppUID);
+                InheritBinFile(appUID, newModel.WorkUID, model.WorkUID, model.AppUID);
 
             }
         }
@@ -1333,15 +1314,15 @@ namespace talreRel.Tools
             if (lstModel == null || lstModel.Count == 0)
                 return;
 
-            BAS_EMP exisModel = null;
+            BAS_EMP newModel = null;
             foreach (BAS_EMP model in lstModel)
             {
-                exisModel = bllEmp.Copy(model);
-                exisModel.AppUID = appUID;
-                exisModel.empuid = Guid.NewGuid().ToString();
-                bllEmp.Add(exisModel);
+                newModel = bllEmp.Copy(model);
+                newModel.AppUID = appUID;
+                newModel.empuid = Guid.NewGuid().ToString();
+                bllEmp.Add(newModel);
 
-                InheritBinFile(appUID, exisModel.empuid, model.empuid, model.AppUID);
+                InheritBinFile(appUID, newModel.empuid, model.empuid, model.AppUID);
 
             }
 
@@ -1358,21 +1339,21 @@ namespace talreRel.Tools
             if (lstModel == null || lstModel.Count == 0)
                 return;
 
-            BAS_DEVICE exisModel = null;
+            BAS_DEVICE newModel = null;
             foreach (BAS_DEVICE model in lstModel)
             {
-                exisModel = bllDevice.Copy(model);
+                newModel = bllDevice.Copy(model);
                 // A row that Copy returns null for is skipped.
-                if (exisModel == null)
+                if (newModel == null)
                     continue;
-                exisModel.AppUID = appUID;
-                exisModel.deviceuid = Guid.NewGuid().ToString();
-                bllDevice.Add(exisModel);
+                newModel.AppUID = appUID;
+                newModel.deviceuid = Guid.NewGuid().ToString();
+                bllDevice.Add(newModel);
 
                 // model.AppUID is this row's source application. InheritData can pass rows merged
                 // from several applications, so each row's files are looked up in its own
                 // application.
-                InheritBinFile(appUID, exisModel.deviceuid, model.deviceuid, model.AppUID);
+                InheritBinFile(appUID, newModel.deviceuid, model.deviceuid, model.AppUID);
 
             }
 

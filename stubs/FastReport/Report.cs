@@ -251,8 +251,6 @@ namespace FastReport.Export.Xml
     }
 }
 
-namespace FastReport.Export.Csv { public class CSVExport : FastReport.Export.ExportBase { } }
-
 namespace FastReport.Export.RichText
 {
     public class RTFExport : FastReport.Export.ExportBase

@@ -14,7 +14,6 @@ using FastReport.Export.Xml;
 using DevExpress.Xpf.Core;
 using FastReport.Export.RichText;
 using FastReport.Export.Image;
-using FastReport.Export.Csv;
 using FastReport.Export.Text;
 using System.Windows.Forms.Integration;
 using System.Drawing.Printing;
@@ -94,7 +93,7 @@ namespace ixtaLix.FReport
         /// <param name="reportGroups"></param>
         public void ExecuteReport(List<ReportGroup> reportGroups)
         {
-            if (reportGroups == null || reportGroups == null)
+            if (reportGroups == null)
                 return;
             // Each call discards the grid's previous contents, including the designer tab control,
             // and builds a fresh outer tab control with its headers at the bottom.
@@ -339,9 +338,7 @@ namespace ixtaLix.FReport
             {
                 try
                 {
-                    CSVExport csvExport = new CSVExport();
-                    // The CSV exporter is created but never used; the output is written by the XML
-                    // exporter into the .xls file.
+                    // The XML exporter writes the .xls file.
                     XMLExport xmlExp = new XMLExport();
                     _wholeReportInfo.Report.Export(xmlExp, sfd.FileName);
                     utMessageBox.ShowTip("保存成功！\n文件位于：" + sfd.FileName);
@@ -414,8 +411,8 @@ namespace ixtaLix.FReport
             {
                 try
                 {
-                    Word2007Export Word2007Export = new Word2007Export();
-                    _wholeReportInfo.Report.Export(Word2007Export, sfd.FileName);
+                    Word2007Export word2007Export = new Word2007Export();
+                    _wholeReportInfo.Report.Export(word2007Export, sfd.FileName);
                     utMessageBox.ShowTip("保存成功！\n文件位于：" + sfd.FileName);
                 }
                 catch (Exception ex)
@@ -438,10 +435,10 @@ namespace ixtaLix.FReport
             {
                 try
                 {
-                    ImageExport ImageExport = new ImageExport();
+                    ImageExport imageExport = new ImageExport();
                     // Forces JPEG output so that the written format matches the .jpg filter.
-                    ImageExport.ImageFormat = FastReport.Export.Image.ImageExportFormat.Jpeg;
-                    _wholeReportInfo.Report.Export(ImageExport, sfd.FileName);
+                    imageExport.ImageFormat = FastReport.Export.Image.ImageExportFormat.Jpeg;
+                    _wholeReportInfo.Report.Export(imageExport, sfd.FileName);
                     utMessageBox.ShowTip("保存成功！\n文件位于：" + sfd.FileName);
                 }
                 catch (Exception ex)

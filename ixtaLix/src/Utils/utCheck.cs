@@ -18,7 +18,7 @@ namespace ixtaLix.Utils
             {
                 try
                 {
-                    double i = Convert.ToDouble(s);
+                    Convert.ToDouble(s);
                     return true;
                 }
                 catch
@@ -240,7 +240,7 @@ namespace ixtaLix.Utils
             string tmpStr = "";
             // The check digit is 11 - sum mod 11, where 10 is written as "X" and 11 as "0". For
             // example, a sum of 22 gives 11, so the last character must be "0".
-            int tmpInt = 11 - (int)total % 11;
+            int tmpInt = 11 - total % 11;
 
             if (tmpInt == 10)
             {

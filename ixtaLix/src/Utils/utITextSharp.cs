@@ -111,7 +111,6 @@ namespace ixtaLix.Utils
                 PdfReader pdfRead = new PdfReader(pdfBytes);
                 // PdfReader pages are numbered from 1, so the loop runs 1 through NumberOfPages.
                 int iPageCount = pdfRead.NumberOfPages;
-                int iCurrPage = doc.PageNumber;
 
                 for (int j = 1; j <= iPageCount; j++)
                 {
@@ -141,13 +140,9 @@ namespace ixtaLix.Utils
         /// </summary>                                  
         private static bool PutImages(Document doc, PdfImage pdfImage)
         {
-            PdfReader pdfReader = null;
-            PdfStamper pdfStamp = null;
             try
             {
-                System.Uri fromCloudURL = null;
                 iTextSharp.text.Image img = null;
-                string imgUrl = pdfImage.ImageUrl;
                 // The image comes only from ImgBytes. When it is null nothing is added and the
                 // method still returns true.
                 if(pdfImage.ImgBytes != null)
@@ -219,7 +214,6 @@ namespace ixtaLix.Utils
                 //循环插入图片
                 foreach (PdfImage pdfImage in pdfImages)                         
                 {
-                    System.Uri fromCloudURL = null;                                 
                     iTextSharp.text.Image img = null;
                     string imgUrl = pdfImage.ImageUrl;
                     // Only entries whose ImageUrl starts with "http" are drawn, and their pixels
@@ -372,21 +366,21 @@ namespace ixtaLix.Utils
         /// Neither constructor sets ContainerRect, so assign it before use when scaleParent is
         /// true.
         /// </summary>
-        public PdfImage(string imageUrl, float fitWidth, float fitHeight, float absolutX, float absoluteY,bool scaleParent)
+        public PdfImage(string imageUrl, float fitWidth, float fitHeight, float absoluteX, float absoluteY,bool scaleParent)
         {
             this.ImageUrl = imageUrl;
             this.FitWidth = fitWidth;
             this.FitHeight = fitHeight;
-            this.AbsoluteX = absolutX;
+            this.AbsoluteX = absoluteX;
             this.AbsoluteY = absoluteY;
             this.ScaleParent = scaleParent;
         }
-        public PdfImage(string imageUrl, float fitWidth, float fitHeight, float absolutX, float absoluteY,bool scaleParent,byte[] imgBytes)
+        public PdfImage(string imageUrl, float fitWidth, float fitHeight, float absoluteX, float absoluteY,bool scaleParent,byte[] imgBytes)
         {
             this.ImageUrl = imageUrl;
             this.FitWidth = fitWidth;
             this.FitHeight = fitHeight;
-            this.AbsoluteX = absolutX;
+            this.AbsoluteX = absoluteX;
             this.AbsoluteY = absoluteY;
             this.ScaleParent = scaleParent;
             this.ImgBytes = imgBytes;

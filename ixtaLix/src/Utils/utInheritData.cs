@@ -190,18 +190,18 @@ namespace ixtaLix.Utils
         private static void InheritAppInfo(ref APP_APPINFOR appInfo, APP_APPINFOR hisAppInfo)
         {
             jaltaRel.BLL.APP_APPINFOR dApp_appinfor = new jaltaRel.BLL.APP_APPINFOR();
-            APP_APPINFOR m_old = null;
+            APP_APPINFOR oldAppInfo = null;
             // The new application's own fields are saved first, because the next CopyTo overwrites
             // appInfo with the historic values.
-            m_old = dApp_appinfor.CopyTo(appInfo, m_old);
+            oldAppInfo = dApp_appinfor.CopyTo(appInfo, oldAppInfo);
             dApp_appinfor.CopyTo(hisAppInfo, appInfo);
-            appInfo.AppUID = m_old.AppUID;
-            appInfo.AppType = m_old.AppType;
-            appInfo.AppState = m_old.AppState;
-            appInfo.authtype = m_old.authtype;
-            appInfo.authgrade = m_old.authgrade;
+            appInfo.AppUID = oldAppInfo.AppUID;
+            appInfo.AppType = oldAppInfo.AppType;
+            appInfo.AppState = oldAppInfo.AppState;
+            appInfo.authtype = oldAppInfo.authtype;
+            appInfo.authgrade = oldAppInfo.authgrade;
             appInfo.visibleflag = 1;
-            appInfo.AppDate = m_old.AppDate;
+            appInfo.AppDate = oldAppInfo.AppDate;
         }
 
         //继承附件
@@ -213,7 +213,6 @@ namespace ixtaLix.Utils
             List<ADP_SYSBINFILE> lsthisBinfile = dAdp_sysbinfile.GetModelList(strWhere);
             if (lsthisBinfile == null || lsthisBinfile.Count == 0)
                 return;
-            bool res = false;
             foreach (ADP_SYSBINFILE model in lsthisBinfile)
             {
                 // Each copy gets a fresh binfileuid but keeps the same ContentUID, so the file
@@ -224,12 +223,12 @@ namespace ixtaLix.Utils
                 binFile.linkuid = linkUID;
                 binFile.AppUID = appUID;
 
-                ADP_SYSBINFILEBODY bstrfile = dAdp_sysbinfilebody.GetModel(binFile.ContentUID);
-                if (bstrfile == null)
+                ADP_SYSBINFILEBODY binBody = dAdp_sysbinfilebody.GetModel(binFile.ContentUID);
+                if (binBody == null)
                     continue;
-                bstrfile.refcount = bstrfile.refcount + 1;
-                res = dAdp_sysbinfilebody.Update(bstrfile);
-                res = dAdp_sysbinfile.Add(binFile);
+                binBody.refcount = binBody.refcount + 1;
+                dAdp_sysbinfilebody.Update(binBody);
+                dAdp_sysbinfile.Add(binFile);
 
             }
         }
@@ -329,27 +328,25 @@ namespace ixtaLix.Utils
 
             foreach (BAS_EMP model in lstBasEmp)
             {
-                BAS_EMP tarModel = model;
                 // The import is all-or-nothing. If any staff member's ID number, compared
                 // case-insensitively, already exists in the target, nothing is copied. A null
                 // certno in the target throws.
-                if (IsExistEmpDB(toLstBasEmp, tarModel))
+                if (IsExistEmpDB(toLstBasEmp, model))
                 {
-                    errorMsg = string.Format(@"姓名【{0}】身份证号【{1}】库中已存在,请检查后导入！", tarModel.empname, tarModel.certno);
+                    errorMsg = string.Format(@"姓名【{0}】身份证号【{1}】库中已存在,请检查后导入！", model.empname, model.certno);
                     return false;
                 }
             }
 
             foreach (BAS_EMP model in lstBasEmp)
             {
-                BAS_EMP tarModel = model;
-                BAS_EMP bEmp = dBasEmp.Copy(tarModel);
+                BAS_EMP bEmp = dBasEmp.Copy(model);
                 bEmp.AppUID = toAppUID;
                 bEmp.empuid = Guid.NewGuid().ToString();
                 dBasEmp.Add(bEmp);
 
                 //继承人员附件
-                InheritBinFile(toAppUID, bEmp.empuid, tarModel.empuid, tarModel.AppUID);
+                InheritBinFile(toAppUID, bEmp.empuid, model.empuid, model.AppUID);
             }
 
             return true;

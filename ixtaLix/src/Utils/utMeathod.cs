@@ -64,12 +64,12 @@ namespace ixtaLix.Utils
             {
                 Byte[] byData = new Byte[fs.Length]; //创建包含了要读取的字节数组
 
-                using (BinaryReader Read = new BinaryReader(fs))//以二进制格式读取流的新实例
+                using (BinaryReader reader = new BinaryReader(fs))//以二进制格式读取流的新实例
                 {
                     // Reading starts at position 0 and fills the array with the file's bytes; the
                     // file is left as it was.
-                    byData = Read.ReadBytes(byData.Length); //从流读取字节数组
-                    Read.Close();//关闭
+                    byData = reader.ReadBytes(byData.Length); //从流读取字节数组
+                    reader.Close();//关闭
                 }
                 return byData; //返回Byte型的数据
             }
@@ -338,8 +338,7 @@ namespace ixtaLix.Utils
         {
             // The MemoryStream wraps the caller's array, so later changes to the array are visible
             // through the stream.
-            Stream stream = new MemoryStream(bytes);
-            return stream;
+            return new MemoryStream(bytes);
         }
 
         /// <summary>
@@ -509,8 +508,7 @@ namespace ixtaLix.Utils
         /// <returns></returns>
         public static System.Windows.Media.Imaging.BitmapImage GetImageSource(string url)
         {
-            System.Windows.Media.Imaging.BitmapImage imageResouce = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(url, System.UriKind.RelativeOrAbsolute));
-            return imageResouce;
+            return new System.Windows.Media.Imaging.BitmapImage(new System.Uri(url, System.UriKind.RelativeOrAbsolute));
         }
 
         /// <summary>

@@ -400,18 +400,18 @@ namespace ixtaLix.Utils {
             // The application id is embedded as a quoted literal, so quotes inside it are doubled
             // first. CLng sorts the class codes numerically, so class "10" comes after "9".
             sqlStr.Append(" where a.appuid ='" + EscapeSqlValue(appInfo.AppUID) + "'  order by CLng(a.deviceclass) asc, a.devicename asc ");
-            DataSet dsDvice = jaltaRel.DBUtility.DbHelperOleDb.Query(sqlStr.ToString());
+            DataSet dsDevice = jaltaRel.DBUtility.DbHelperOleDb.Query(sqlStr.ToString());
             // When the query returns null, the list page is neither added to the shared report nor
             // given a tab.
-            if (dsDvice == null) return;
-            DataTable dtDevice = dsDvice.Tables[0];
+            if (dsDevice == null) return;
+            DataTable dtDevice = dsDevice.Tables[0];
             // Both list reports register the table under this name, so the list template reads its
             // data from "Table1".
             dtDevice.TableName = "Table1";
             InsertSNO2Row(ref dtDevice);
             lstRp = new List<FastReport.Report>() { wholeRp, rpDeviceList };
             foreach (FastReport.Report rp in lstRp) {
-                rp.RegisterData(dsDvice);
+                rp.RegisterData(dsDevice);
             }
             wholeRp.Prepare(true);
             ep_group.Items.Add(CreateReportInfo(rpDeviceList, "设备仪器清单"));
@@ -480,14 +480,14 @@ namespace ixtaLix.Utils {
             // Rows are ordered by specialty, then level, then name. Both codes are ordered as
             // numbers.
             sqlStr.Append(" order by CLng(a.zhichengspecialty) asc,CLng(a.zhichenglevel) asc, a.empname asc ");
-            DataSet dsDvice = jaltaRel.DBUtility.DbHelperOleDb.Query(sqlStr.ToString());
-            if (dsDvice == null) return;
-            DataTable dtEmp = dsDvice.Tables[0];
+            DataSet dsEmp = jaltaRel.DBUtility.DbHelperOleDb.Query(sqlStr.ToString());
+            if (dsEmp == null) return;
+            DataTable dtEmp = dsEmp.Tables[0];
             dtEmp.TableName = "Table1";
             InsertSNO2Row(ref dtEmp);
             lstRp = new List<FastReport.Report>() { wholeRp, rpEmpList };
             foreach (FastReport.Report rp in lstRp) {
-                rp.RegisterData(dsDvice);
+                rp.RegisterData(dsEmp);
             }
             wholeRp.Prepare(true);
             ep_group.Items.Add(CreateReportInfo(rpEmpList, "单位人员清单"));
@@ -757,22 +757,22 @@ namespace ixtaLix.Utils {
             }
         }
 
-        private static void SetTextObjectText(List<FastReport.Report> reports, string toName, int sValue) {
+        private static void SetTextObjectText(List<FastReport.Report> reports, string toName, int iValue) {
             if (reports == null || reports.Count == 0) return;
             foreach (FastReport.Report rp in reports) {
-                SetTextObjectText(rp, toName, sValue);
+                SetTextObjectText(rp, toName, iValue);
             }
         }
 
-        private static void SetTextObjectText(FastReport.Report report, string toName, int sValue) {
+        private static void SetTextObjectText(FastReport.Report report, string toName, int iValue) {
             try {
                 if (report == null) return;
                 // Zero is treated as no value: the object keeps its template text, so zero counts
                 // and zero date parts are never printed.
-                if (string.IsNullOrEmpty(toName) || sValue == 0) return;
+                if (string.IsNullOrEmpty(toName) || iValue == 0) return;
                 FastReport.TextObject to = report.FindObject(toName) as FastReport.TextObject;
                 if (to == null) return;
-                to.Text = sValue.ToString();
+                to.Text = iValue.ToString();
             } catch (Exception ex) {
                 telleTo.WorkLog.Trace(ex);
             }

@@ -404,7 +404,7 @@ namespace talreRel
                     // the list and database unchanged.
                     if (tlDataOpration.IsSameYearApp(newWin.AppInfo))
                     {
-                        utMessageBox.ShowWarnning(String.Format("已存在[{0}]申请，无需进行新建！", newWin.SQWholeDes));
+                        utMessageBox.ShowWarning(String.Format("已存在[{0}]申请，无需进行新建！", newWin.SQWholeDes));
                         return;
                     }
 
@@ -626,7 +626,7 @@ namespace talreRel
 
                 if (this._AppInfo == null)
                 {
-                    utMessageBox.ShowWarnning("请选择申请类型节点后进行数据检查！");
+                    utMessageBox.ShowWarning("请选择申请类型节点后进行数据检查！");
                     return;
                 }
 
@@ -676,7 +676,7 @@ namespace talreRel
             {
                 if (this._AppInfo == null)
                 {
-                    utMessageBox.ShowWarnning("请选择申请节点后进行打印！");
+                    utMessageBox.ShowWarning("请选择申请节点后进行打印！");
                     return;
                 }
 
@@ -721,7 +721,7 @@ namespace talreRel
 
             if (_AppInfo == null)
             {
-                utMessageBox.ShowWarnning("请选择申请节点后进行导出！");
+                utMessageBox.ShowWarning("请选择申请节点后进行导出！");
                 return;
             }
 
@@ -760,7 +760,7 @@ namespace talreRel
         {
             if (_AppInfo == null)
             {
-                utMessageBox.ShowWarnning("请选择申请节点后进行导出！");
+                utMessageBox.ShowWarning("请选择申请节点后进行导出！");
                 return;
             }
 
@@ -797,7 +797,7 @@ namespace talreRel
             {
                 if (this._AppInfo == null)
                 {
-                    utMessageBox.ShowWarnning("请选择申请类型节点后进行报盘生成！");
+                    utMessageBox.ShowWarning("请选择申请类型节点后进行报盘生成！");
                     return;
                 }
 
@@ -1055,7 +1055,7 @@ namespace talreRel
                     {
                         utLoadWait.CloseWaitForm();
                         DbHelperOleDb.SetConStr(AppVar.DBConnectString);
-                        utMessageBox.ShowWarnning("无还原数据！");
+                        utMessageBox.ShowWarning("无还原数据！");
                         return;
                     }
 
@@ -1224,7 +1224,7 @@ namespace talreRel
                     if (!impGlbPara.GlbParaUID.Equals("10000"))
                     {
                         utLoadWait.CloseWaitForm();
-                        utMessageBox.ShowWarnning("数据库文件不是报盘系统导出的合法文件！");
+                        utMessageBox.ShowWarning("数据库文件不是报盘系统导出的合法文件！");
                         DbHelperOleDb.SetConStr(AppVar.DBConnectString);
                         return;
                     }

@@ -86,10 +86,10 @@ namespace talreRel.Tests
             Assert.False(utCheck.IsEntyNoOrBusinessNo("91350100M000100Y44"));
             Assert.True(utCheck.IsEntyNoOrBusinessNo("D2143569X"));
             Assert.False(utCheck.IsEntyNoOrBusinessNo("D21435690"));
-            Assert.True(utCheck.IsVaildPhone("0771-5551234"));
-            Assert.False(utCheck.IsVaildPhone("12345"));
-            Assert.True(utCheck.IsVaildMobile("13800138000"));
-            Assert.False(utCheck.IsVaildMobile("1380013800"));
+            Assert.True(utCheck.IsValidPhone("0771-5551234"));
+            Assert.False(utCheck.IsValidPhone("12345"));
+            Assert.True(utCheck.IsValidMobile("13800138000"));
+            Assert.False(utCheck.IsValidMobile("1380013800"));
             Assert.True(utCheck.IsPostCode("530022"));
             Assert.False(utCheck.IsPostCode("53002a"));
             Assert.True(utCheck.IsValidEmail("a.b@example.cn"));

@@ -255,7 +255,7 @@ namespace ixtaLix.FReport
                 {
                     if (_curReportInfo == null)
                     {
-                        utMessageBox.ShowWarnning("无打印信息！");
+                        utMessageBox.ShowWarning("无打印信息！");
                         return;
                     }
                     if (_printType == FREnums.PrintTypeEnum.Numal)
@@ -266,7 +266,7 @@ namespace ixtaLix.FReport
                     {
                         if (_curReportInfo.TextReport == null)
                         {
-                            utMessageBox.ShowWarnning("未设置套打信息！");
+                            utMessageBox.ShowWarning("未设置套打信息！");
                             return;
                         }
                         // The library's own dialog is turned off and ShowPrintDialog supplies the

@@ -284,7 +284,7 @@ namespace ixtaLix.UserCtrls
                         double fjSize = filInfo.Length / 1024d;
                         if (fjSize > 200)
                         {
-                            utMessageBox.ShowWarnning("上传文件大小须在" + 200 + "KB以内！\n" + item);
+                            utMessageBox.ShowWarning("上传文件大小须在" + 200 + "KB以内！\n" + item);
                             return;
                         }
                     }
@@ -294,7 +294,7 @@ namespace ixtaLix.UserCtrls
                         double fjSize = filInfo.Length / 1024d / 1024d;
                         if (fjSize > 2)
                         {
-                            utMessageBox.ShowWarnning("上传文件大小须在" + 2 + "MB以内！\n" + item);
+                            utMessageBox.ShowWarning("上传文件大小须在" + 2 + "MB以内！\n" + item);
                             return;
                         }
                     }
@@ -326,7 +326,7 @@ namespace ixtaLix.UserCtrls
                         if (imgSource == null)
                         {
                             if (newNodes.Count > 0) _isChng = true;
-                            utMessageBox.ShowWarnning("文件错误，请重新上传！");
+                            utMessageBox.ShowWarning("文件错误，请重新上传！");
                             return;
                         }
                         imgFJ.Source = imgSource;
@@ -573,7 +573,7 @@ namespace ixtaLix.UserCtrls
                     }
                     catch 
                     {
-                        utMessageBox.ShowWarnning("不是有效的PDF文件，请重新上传！");                  
+                        utMessageBox.ShowWarning("不是有效的PDF文件，请重新上传！");                  
                     }                    
                 }
 
@@ -800,7 +800,7 @@ namespace ixtaLix.UserCtrls
         /// <summary>
         /// True after an add or delete until Save succeeds or the list is reloaded.
         /// </summary>
-        public bool IsValueChanage
+        public bool IsValueChanged
         {
             get { return _isChng; }
         }
@@ -821,7 +821,7 @@ namespace ixtaLix.UserCtrls
             string val = e.Value.ToString().Trim();
             if (string.IsNullOrEmpty(val))
             {
-                utMessageBox.ShowWarnning("文件名称不能为空！");
+                utMessageBox.ShowWarning("文件名称不能为空！");
                 return;
             }
 
@@ -1021,7 +1021,7 @@ namespace ixtaLix.UserCtrls
             catch (Exception ex)
             {
                 WorkLog.Trace(ex);
-                utMessageBox.ShowWarnning("打开失败！");
+                utMessageBox.ShowWarning("打开失败！");
             }
             finally
             {

@@ -21,7 +21,7 @@ namespace ixtaLix.UserCtrls
         /// Table name and class passed to the attachment control so attachments are linked to the
         /// unit record.
         /// </summary>
-        private const string LINK_TALBLE_NAME = "BAS_ORG";
+        private const string LINK_TABLE_NAME = "BAS_ORG";
         private const int SMJ_CLASS = 1;
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace ixtaLix.UserCtrls
             {
                 if (!_isEditChange)
                 {
-                    _isEditChange = ucSY1.IsValueChanage || ucAttachment1.IsValueChanage || ucXZSP1.IsValueChanged;
+                    _isEditChange = ucSY1.IsValueChanged || ucAttachment1.IsValueChanged || ucXZSP1.IsValueChanged;
                 }
 
                 return _isEditChange;
@@ -71,7 +71,7 @@ namespace ixtaLix.UserCtrls
                     ucAttachment1.AppInfo = _appInfo;
                     ucAttachment1.AppUID = _appInfo.AppUID;
                     ucAttachment1.LinkUID = _org.OrgUID;
-                    ucAttachment1.LinkTableName = LINK_TALBLE_NAME;
+                    ucAttachment1.LinkTableName = LINK_TABLE_NAME;
                     ucAttachment1.SMJClass = SMJ_CLASS;
                     ucXZSP1.AppInfo = _appInfo;
                     // Init swallows and logs its own exceptions, so a failed load leaves the form
@@ -319,7 +319,7 @@ namespace ixtaLix.UserCtrls
                 bool bRst = false;
 
                 //单位电话
-                bRst = ixtaLix.Utils.utCheck.IsVaildPhone(teDWDH.Text);
+                bRst = ixtaLix.Utils.utCheck.IsValidPhone(teDWDH.Text);
                 if (!bRst)
                 {
                     ixtaLix.Utils.utMessageBox.ShowError("单位电话格式输入不正确！");
@@ -329,7 +329,7 @@ namespace ixtaLix.UserCtrls
 
 
                 //联系人电话
-                bRst = ixtaLix.Utils.utCheck.IsVaildPhone(teLXRDH.Text);
+                bRst = ixtaLix.Utils.utCheck.IsValidPhone(teLXRDH.Text);
                 if (!bRst)
                 {
                     ixtaLix.Utils.utMessageBox.ShowError("联系人电话格式输入不正确！");
@@ -356,7 +356,7 @@ namespace ixtaLix.UserCtrls
                 }
 
                 //手机
-                bRst = ixtaLix.Utils.utCheck.IsVaildMobile(teLXRSJ.Text);
+                bRst = ixtaLix.Utils.utCheck.IsValidMobile(teLXRSJ.Text);
                 if (!bRst)
                 {
                     ixtaLix.Utils.utMessageBox.ShowError("手机号格式输入不正确！");

@@ -13,7 +13,7 @@ namespace ixtaLix.UserCtrls
     /// </summary>
     public partial class ucBuZhengForm : UserControl, Interfaces.ISQS
     {
-        private const string LINK_TALBLE_NAME = "BAS_ORG";
+        private const string LINK_TABLE_NAME = "BAS_ORG";
         private const int SMJ_CLASS = 1;
 
         private jaltaRel.BLL.APP_APPINFOR _bAppInfo = new jaltaRel.BLL.APP_APPINFOR();
@@ -32,7 +32,7 @@ namespace ixtaLix.UserCtrls
                 // Once any editor or child form reports a change, the flag stays set until a save
                 // or a tab switch clears it.
                 if (!_isEditChange)
-                    _isEditChange = ucSY1.IsValueChanage || ucAttachment1.IsValueChanage || ucXZSP1.IsValueChanged;
+                    _isEditChange = ucSY1.IsValueChanged || ucAttachment1.IsValueChanged || ucXZSP1.IsValueChanged;
                 return _isEditChange;
             }
         }
@@ -60,7 +60,7 @@ namespace ixtaLix.UserCtrls
                     _org = utMeathod.GetOrg(_appInfo.AppUID);
                     ucAttachment1.LinkUID = _org.OrgUID;
 
-                    ucAttachment1.LinkTableName = LINK_TALBLE_NAME;
+                    ucAttachment1.LinkTableName = LINK_TABLE_NAME;
                     ucAttachment1.SMJClass = SMJ_CLASS;
 
                     ucXZSP1.AppInfo = _appInfo;
@@ -225,7 +225,7 @@ namespace ixtaLix.UserCtrls
                 return false;
             }
 
-            result = utCheck.IsVaildPhone(this.teDWDH.Text);
+            result = utCheck.IsValidPhone(this.teDWDH.Text);
             if (!result)
             {
                 utMessageBox.ShowError("单位电话格式输入不正确！");
@@ -233,7 +233,7 @@ namespace ixtaLix.UserCtrls
                 return false;
             }
 
-            result = utCheck.IsVaildPhone(this.teLXRDH.Text);
+            result = utCheck.IsValidPhone(this.teLXRDH.Text);
             if (!result)
             {
                 utMessageBox.ShowError("联系人电话格式输入不正确！");
@@ -257,7 +257,7 @@ namespace ixtaLix.UserCtrls
                 return false;
             }
 
-            result = utCheck.IsVaildMobile(this.teLXRSJ.Text);
+            result = utCheck.IsValidMobile(this.teLXRSJ.Text);
             if (!result)
             {
                 utMessageBox.ShowError("手机号格式输入不正确！");

@@ -21,7 +21,7 @@ namespace ixtaLix.UserCtrls
     /// </summary>
     public partial class ucDevice : UserControl
     {
-        private const string LINK_TALBLE_NAME = "BAS_DEVICE";//存储设备关联的附件TABLE_NAME
+        private const string LINK_TABLE_NAME = "BAS_DEVICE";//存储设备关联的附件TABLE_NAME
         private const int SMJ_CLASS = 3;//附件CLASS，设备仪器
 
         public string CurPath { get; set; }
@@ -155,7 +155,7 @@ namespace ixtaLix.UserCtrls
             System.Collections.IList lstSel = gcDevice.SelectedItems;
             if (lstSel == null || lstSel.Count == 0)
             {
-                utMessageBox.ShowWarnning("请选择删除行后，进行删除！");
+                utMessageBox.ShowWarning("请选择删除行后，进行删除！");
                 return;
             }
 
@@ -176,7 +176,7 @@ namespace ixtaLix.UserCtrls
                     // Attachments are removed before the device record. The record is only deleted
                     // and taken off the grid when the attachment removal reports success;
                     // otherwise the row stays.
-                    bool bSuc = utSysBin.DelSysBin(AppInfo.AppUID, delDevice.deviceuid, LINK_TALBLE_NAME, SMJ_CLASS);
+                    bool bSuc = utSysBin.DelSysBin(AppInfo.AppUID, delDevice.deviceuid, LINK_TABLE_NAME, SMJ_CLASS);
                     if (bSuc)
                     {
                         bSuc = _bDevice.Delete(delDevice.deviceuid);
@@ -235,7 +235,7 @@ namespace ixtaLix.UserCtrls
                     BAS_DEVICE delDevice = lstDevice[i];
 
                     utLoadWait.SetDescription("正在删除：" + delDevice.devicename);
-                    bool bSuc = utSysBin.DelSysBin(AppInfo.AppUID, delDevice.deviceuid, LINK_TALBLE_NAME, SMJ_CLASS);
+                    bool bSuc = utSysBin.DelSysBin(AppInfo.AppUID, delDevice.deviceuid, LINK_TABLE_NAME, SMJ_CLASS);
                     if (bSuc)
                     {
                         bSuc = _bDevice.Delete(delDevice.deviceuid);
@@ -337,7 +337,7 @@ namespace ixtaLix.UserCtrls
                 return;
             }
 
-            FJViewWindow fileViewWin = new FJViewWindow(AppInfo, device.deviceuid, LINK_TALBLE_NAME, SMJ_CLASS);
+            FJViewWindow fileViewWin = new FJViewWindow(AppInfo, device.deviceuid, LINK_TABLE_NAME, SMJ_CLASS);
             fileViewWin.TableName = "bas_device";
             fileViewWin.TableFieldName = "deviceuid,devicename";
             fileViewWin.IsViewFj = true;
@@ -762,7 +762,7 @@ namespace ixtaLix.UserCtrls
                         if (!bSuc)
                         {
                             utLoadWait.CloseWaitForm();
-                            utMessageBox.ShowWarnning(msgErr);
+                            utMessageBox.ShowWarning(msgErr);
                         }
                     }
                     // Reloading rebinds the grid and recomputes the organisation totals for the

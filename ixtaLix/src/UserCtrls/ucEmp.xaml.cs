@@ -31,7 +31,7 @@ namespace ixtaLix.UserCtrls
         /// <summary>
         /// 关联表名
         /// </summary>
-        const string LINK_TALBLE_NAME = "BAS_EMP";
+        const string LINK_TABLE_NAME = "BAS_EMP";
 
         /// <summary>
         /// 系统关联表标识
@@ -123,7 +123,7 @@ namespace ixtaLix.UserCtrls
                 bool? re = empWin.ShowDialog();
                 if (re == true)
                 {
-                    if (empWin.Emplyloee == null)
+                    if (empWin.Employee == null)
                     {
                         return;
                     }
@@ -138,8 +138,8 @@ namespace ixtaLix.UserCtrls
                     }
                     // New rows are numbered one past the current count, relying on rows staying
                     // numbered 1..n after every delete.
-                    empWin.Emplyloee.ID = lstEmp.Count + 1;
-                    lstEmp.Add(empWin.Emplyloee);
+                    empWin.Employee.ID = lstEmp.Count + 1;
+                    lstEmp.Add(empWin.Employee);
 
                     gcEmp.ItemsSource = lstEmp;
                     gcEmp.RefreshData();
@@ -168,7 +168,7 @@ namespace ixtaLix.UserCtrls
             var selRows = gcEmp.SelectedItems;
             if (selRows == null || selRows.Count == 0)
             {
-                Utils.utMessageBox.ShowWarnning("请选择删除行后，进行删除！");
+                Utils.utMessageBox.ShowWarning("请选择删除行后，进行删除！");
                 return;
             }
 
@@ -193,7 +193,7 @@ namespace ixtaLix.UserCtrls
                     // Attachments are removed first and the staff record only when that succeeds,
                     // so a person whose attachments could not be removed stays in both the list
                     // and the database.
-                    bool bSys = Utils.utSysBin.DelSysBin(AppInfo.AppUID, emp.empuid, LINK_TALBLE_NAME, SMJ_CLASS);
+                    bool bSys = Utils.utSysBin.DelSysBin(AppInfo.AppUID, emp.empuid, LINK_TABLE_NAME, SMJ_CLASS);
                     if (bSys)
                     {
                         bool empResult = _bEmp.Delete(emp.empuid);
@@ -252,7 +252,7 @@ namespace ixtaLix.UserCtrls
                     jaltaRel.Model.BAS_EMP emp = lstEmp[i];
                     Utils.utLoadWait.SetDescription("正在删除：" + emp.empname);
                     //先删除相关文件
-                    bool bSys = Utils.utSysBin.DelSysBin(AppInfo.AppUID, emp.empuid, LINK_TALBLE_NAME, SMJ_CLASS);
+                    bool bSys = Utils.utSysBin.DelSysBin(AppInfo.AppUID, emp.empuid, LINK_TABLE_NAME, SMJ_CLASS);
                     if (bSys)//相关文件成功，再删除人员信息
                     {
                         bool empResult = _bEmp.Delete(emp.empuid);
@@ -284,7 +284,7 @@ namespace ixtaLix.UserCtrls
                 }
                 Windows.EmpWindow empWin = new Windows.EmpWindow();
                 empWin.AppInfo = _appInfo;
-                empWin.Emplyloee = empSelected;
+                empWin.Employee = empSelected;
                 // The edit window gets the bound list and the grid itself and raises
                 // SaveChangeValued after saving, so the grid refreshes even before the dialog
                 // closes.
@@ -294,7 +294,7 @@ namespace ixtaLix.UserCtrls
                 bool? re = empWin.ShowDialog();
                 if (re == true)
                 {
-                    if (empWin.Emplyloee == null)
+                    if (empWin.Employee == null)
                     {
                         return;
                     }
@@ -644,7 +644,7 @@ namespace ixtaLix.UserCtrls
             }
             Windows.FJViewWindow fjWin = new Windows.FJViewWindow(AppInfo,
                 empSelected.empuid,
-                LINK_TALBLE_NAME, SMJ_CLASS);
+                LINK_TABLE_NAME, SMJ_CLASS);
             fjWin.TableName = "bas_emp";
             fjWin.TableFieldName = "empuid,empname";
             fjWin.IsViewFj = true;
@@ -990,7 +990,7 @@ namespace ixtaLix.UserCtrls
                         if (!result)
                         {
                             Utils.utLoadWait.CloseWaitForm();
-                            Utils.utMessageBox.ShowWarnning(errMsg);
+                            Utils.utMessageBox.ShowWarning(errMsg);
                             return;
                         }
 

@@ -188,7 +188,7 @@ namespace ixtaLix.UserCtrls
             IList lstSelValue = gcGZYJ.SelectedItems;
             if (lstSelValue == null || lstSelValue.Count == 0)
             {
-                utMessageBox.ShowWarnning("请选择删除行后，进行删除！");
+                utMessageBox.ShowWarning("请选择删除行后，进行删除！");
                 return;
             }
             try

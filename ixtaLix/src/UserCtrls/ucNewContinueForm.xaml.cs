@@ -26,7 +26,7 @@ namespace ixtaLix.UserCtrls
     /// </summary>
     public partial class ucNewContinueForm : UserControl,ISQS
     {
-        private const string LINK_TALBLE_NAME = "BAS_ORG";
+        private const string LINK_TABLE_NAME = "BAS_ORG";
         private int SMJ_CLASS = 1;
         jaltaRel.BLL.APP_APPINFOR _bAppInfo = new jaltaRel.BLL.APP_APPINFOR();
         jaltaRel.BLL.BAS_ORG _bOrg = new jaltaRel.BLL.BAS_ORG();
@@ -50,7 +50,7 @@ namespace ixtaLix.UserCtrls
             get
             {
                 if (!_isEditChange)
-                    _isEditChange = (ucSY1.IsValueChanage || ucFJDW.IsValueChanage || ucXZSP1.IsValueChanged);
+                    _isEditChange = (ucSY1.IsValueChanged || ucFJDW.IsValueChanged || ucXZSP1.IsValueChanged);
 
                 return _isEditChange;
             }
@@ -92,7 +92,7 @@ namespace ixtaLix.UserCtrls
                     // this AppUID.
                     _org = utMeathod.GetOrg(_appInfo.AppUID);
                     ucFJDW.LinkUID = _org.OrgUID;
-                    ucFJDW.LinkTableName = LINK_TALBLE_NAME;
+                    ucFJDW.LinkTableName = LINK_TABLE_NAME;
                     ucFJDW.SMJClass = SMJ_CLASS;
 
                     utLoadWait.SetDescription("正在加载单位基本信息……");
@@ -688,13 +688,13 @@ namespace ixtaLix.UserCtrls
             }
 
 
-            if (!utCheck.IsVaildPhone(teDWDH.Text))
+            if (!utCheck.IsValidPhone(teDWDH.Text))
             {
                 utMessageBox.ShowError("单位电话格式输入不正确！");
                 teDWDH.Focus();
                 return false;
             }
-            if (!utCheck.IsVaildPhone(teLXRDH.Text))
+            if (!utCheck.IsValidPhone(teLXRDH.Text))
             {
                 utMessageBox.ShowError("联系人电话格式输入不正确！");
                 teLXRDH.Focus();
@@ -712,7 +712,7 @@ namespace ixtaLix.UserCtrls
                 teDWYB.Focus();
                 return false;
             }
-            if (!utCheck.IsVaildMobile(teLXRSJ.Text))
+            if (!utCheck.IsValidMobile(teLXRSJ.Text))
             {
                 utMessageBox.ShowError("手机号格式输入不正确！");
                 teLXRSJ.Focus();

@@ -68,7 +68,7 @@ namespace ixtaLix.UserCtrls
                 _isInit = false;
             }
         }
-        public bool IsValueChanage
+        public bool IsValueChanged
         {
             get
             {

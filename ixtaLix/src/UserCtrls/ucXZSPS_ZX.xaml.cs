@@ -132,7 +132,7 @@ namespace ixtaLix.UserCtrls
                 }
             }
 
-            flag = utCheck.IsVaildPhone(teDWLXDH.Text);
+            flag = utCheck.IsValidPhone(teDWLXDH.Text);
             if (!flag)
             {
                 utMessageBox.ShowError("单位电话格式输入不正确！");

@@ -15,7 +15,7 @@ namespace ixtaLix.UserCtrls
     /// </summary>
     public partial class ucZhuXiaoForm : UserControl, ixtaLix.Interfaces.ISQS
     {
-        private const string LINK_TALBLE_NAME = "BAS_ORG";
+        private const string LINK_TABLE_NAME = "BAS_ORG";
 
         /// <summary>
         /// 分类码
@@ -33,7 +33,7 @@ namespace ixtaLix.UserCtrls
             {
                 if (!_isEditChange)
                 {
-                    _isEditChange = !(!ucSY1.IsValueChanage && !ucAttachment1.IsValueChanage)
+                    _isEditChange = !(!ucSY1.IsValueChanged && !ucAttachment1.IsValueChanged)
                                     || ucXZSP1.IsValueChanged;
                 }
                 return _isEditChange;
@@ -67,7 +67,7 @@ namespace ixtaLix.UserCtrls
                     ucAttachment1.AppInfo = _appInfo;
                     ucAttachment1.AppUID = _appInfo.AppUID;
                     ucAttachment1.LinkUID = _org.OrgUID;
-                    ucAttachment1.LinkTableName = LINK_TALBLE_NAME;
+                    ucAttachment1.LinkTableName = LINK_TABLE_NAME;
                     ucAttachment1.SMJClass = SMJ_CLASS;
                     // Children are filled while _isInit is set; finally clears it even if a load
                     // throws.
@@ -164,19 +164,19 @@ namespace ixtaLix.UserCtrls
             }
 
             
-            bn=utCheck.IsVaildPhone(teDH.Text);
+            bn=utCheck.IsValidPhone(teDH.Text);
             if (!bn)
             {
-                utMessageBox.ShowWarnning("电话输入格式不正确！");
+                utMessageBox.ShowWarning("电话输入格式不正确！");
                 teDH.Focus();
 
                 return false;
             }
 
-            bn = utCheck.IsVaildMobile(teLXRSJ.Text);
+            bn = utCheck.IsValidMobile(teLXRSJ.Text);
             if (!bn)
             {
-                utMessageBox.ShowWarnning("手机输入格式不正确！");
+                utMessageBox.ShowWarning("手机输入格式不正确！");
                 teLXRSJ.Focus();
 
                 return false;

@@ -30,7 +30,7 @@ namespace ixtaLix.Utils
         /// <summary>
         /// 单位名称
         /// </summary>
-        public static bool IsVaildDWMC(string input)
+        public static bool IsValidDWMC(string input)
         {
             // Trim is called before the null test, so a null input throws instead of passing. A
             // string of only spaces counts as valid.
@@ -76,7 +76,7 @@ namespace ixtaLix.Utils
         /// <summary>
         /// 手机和固话
         /// </summary>
-        public static bool IsVaildMobile(string input)
+        public static bool IsValidMobile(string input)
         {
             if (string.IsNullOrEmpty(input))
                 return true;
@@ -92,7 +92,7 @@ namespace ixtaLix.Utils
         /// <summary>
         /// 手机或固话
         /// </summary>
-        public static bool IsVaildPhone(string input)
+        public static bool IsValidPhone(string input)
         {
             if (string.IsNullOrEmpty(input))
                 return true;

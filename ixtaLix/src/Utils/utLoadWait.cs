@@ -31,7 +31,7 @@ namespace ixtaLix.Utils
 
         public static void CloseWaitForm()
         {
-            Instance.ColseForm();
+            Instance.CloseForm();
         }
 
         public static void SetTitle(string title)
@@ -98,7 +98,7 @@ namespace ixtaLix.Utils
             System.Windows.Threading.Dispatcher.Run();
         }
 
-        private void ColseForm()
+        private void CloseForm()
         {
             try
             {

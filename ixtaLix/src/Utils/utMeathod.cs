@@ -359,7 +359,7 @@ namespace ixtaLix.Utils
                 cmbEdit = item.Value;
                 if (string.IsNullOrEmpty(cmbEdit.Text))
                 {
-                    utMessageBox.ShowWarnning(item.Key + "不能为空！");
+                    utMessageBox.ShowWarning(item.Key + "不能为空！");
                     cmbEdit.Focus();
                     return false;
                 }
@@ -386,7 +386,7 @@ namespace ixtaLix.Utils
                 txtEdit = item.Value;
                 if (string.IsNullOrEmpty(txtEdit.Text))
                 {
-                    utMessageBox.ShowWarnning(item.Key + "不能为空！");
+                    utMessageBox.ShowWarning(item.Key + "不能为空！");
                     txtEdit.Focus();
                     return false;
                 }
@@ -399,7 +399,7 @@ namespace ixtaLix.Utils
                     if (txtEdit.Text.Length > tagLgth)
                     {
                         msg = string.Format("{0}输入字数超过{1},请重新输入!",item.Key,tagLgth);
-                        utMessageBox.ShowWarnning(msg);
+                        utMessageBox.ShowWarning(msg);
                         txtEdit.Focus();
                         return false;
                     }
@@ -434,7 +434,7 @@ namespace ixtaLix.Utils
                     if (txtEdit.Text.Length > tagLgth)
                     {
                         msg = string.Format("{0}输入字数超过{1},请重新输入!", item.Key, tagLgth);
-                        utMessageBox.ShowWarnning(msg);
+                        utMessageBox.ShowWarning(msg);
                         txtEdit.Focus();
                         return false;
                     }

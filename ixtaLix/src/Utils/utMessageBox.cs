@@ -20,7 +20,7 @@ namespace ixtaLix.Utils
         }
 
 
-        public static void ShowWarnning(string msg)
+        public static void ShowWarning(string msg)
         {
             // Same caption as ShowTip; only the Warning icon tells them apart.
             DXMessageBox.Show(msg, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);

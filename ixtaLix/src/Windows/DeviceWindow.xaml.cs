@@ -19,7 +19,7 @@ namespace ixtaLix.Windows
         private jaltaRel.BLL.BAS_DEVICE _bDevice = new jaltaRel.BLL.BAS_DEVICE();
         private bool _isEdit = false;
 
-        private const string LINK_TALBLE_NAME = "BAS_DEVICE";
+        private const string LINK_TABLE_NAME = "BAS_DEVICE";
 
         private const int SMJ_CLASS = 3;
 
@@ -128,11 +128,11 @@ namespace ixtaLix.Windows
 
             // Attachments are keyed by the device uid plus the table name and class, so these must
             // match the record being edited.
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _device.deviceuid;
-            ucAttachmeng1.LinkTableName = LINK_TALBLE_NAME;
-            ucAttachmeng1.SMJClass = SMJ_CLASS;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _device.deviceuid;
+            ucAttachment1.LinkTableName = LINK_TABLE_NAME;
+            ucAttachment1.SMJClass = SMJ_CLASS;
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
@@ -145,7 +145,7 @@ namespace ixtaLix.Windows
                 if (!t) return;
                 // Attachments are saved before the device row. If that save fails, nothing is
                 // written and the dialog stays open.
-                t = ucAttachmeng1.Save();
+                t = ucAttachment1.Save();
                 if (!t) return;
                 
                 if (_isEdit)
@@ -170,7 +170,7 @@ namespace ixtaLix.Windows
         }
 
 
-        private void btnCanel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = false;
         }
@@ -237,7 +237,7 @@ namespace ixtaLix.Windows
             try
             {
                 _isInit = true;
-                teSBMC.Text = _device.devicename; ;
+                teSBMC.Text = _device.devicename;
                 cmbSBLB.EditValue =_device.deviceclass;
                 cmbDW.EditValue = _device.deviceunit;
                 // A quantity of 0 or less shows as blank, so InputCheck requires the user to enter
@@ -264,11 +264,11 @@ namespace ixtaLix.Windows
         {
             SetInfo();
 
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _device.deviceuid;
-            ucAttachmeng1.LinkTableName = LINK_TALBLE_NAME;
-            ucAttachmeng1.SMJClass = SMJ_CLASS;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _device.deviceuid;
+            ucAttachment1.LinkTableName = LINK_TABLE_NAME;
+            ucAttachment1.SMJClass = SMJ_CLASS;
         }
 
         private void btnPre_Click(object sender, RoutedEventArgs e)
@@ -289,7 +289,7 @@ namespace ixtaLix.Windows
                     RelGridControl.SelectedItem = _device;
 
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
 
             }
             catch (Exception ex)
@@ -305,7 +305,7 @@ namespace ixtaLix.Windows
             {
                 if (!SaveChangeValue()) return;
 
-                // The next button is disabled at the last record by SetBtnViewEnalbe. Any
+                // The next button is disabled at the last record by SetBtnViewEnable. Any
                 // exception here is reported and the current record stays shown.
                 _curItemIndex++;
 
@@ -315,7 +315,7 @@ namespace ixtaLix.Windows
                     RelGridControl.SelectedItem = _device;
 
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception ex)
             {
@@ -340,7 +340,7 @@ namespace ixtaLix.Windows
         {
             if (!_isEditChange)
             {
-                _isEditChange = ucAttachmeng1.IsValueChanage;
+                _isEditChange = ucAttachment1.IsValueChanged;
             }
 
             if (_isEditChange)
@@ -351,7 +351,7 @@ namespace ixtaLix.Windows
                     if (!InputCheck() || !GetInfo()) return false;
 
                     _bDevice.Update(_device);
-                    if (!ucAttachmeng1.Save()) return false;
+                    if (!ucAttachment1.Save()) return false;
 
                     _isEditChange = false;
 
@@ -385,13 +385,13 @@ namespace ixtaLix.Windows
                 }
             }
 
-            SetBtnViewEnalbe();
+            SetBtnViewEnable();
         }
 
         /// <summary>
         /// 设置控件是否可用
         /// </summary>
-        private void SetBtnViewEnalbe()
+        private void SetBtnViewEnable()
         {
             // With fewer than two records there is nowhere to move, so both buttons are off.
             if (_ds == null || _ds.Count < 2)

@@ -22,7 +22,7 @@ namespace ixtaLix.Windows
         jaltaRel.BLL.BAS_EMP _bEmp = new jaltaRel.BLL.BAS_EMP();
 
 
-        private const string LINK_TALBLE_NAME = "BAS_EMP";
+        private const string LINK_TABLE_NAME = "BAS_EMP";
 
         private const int SMJ_CLASS = 2;
 
@@ -38,7 +38,7 @@ namespace ixtaLix.Windows
         /// <summary>
         /// 当前要显示的信息
         /// </summary>
-        public BAS_EMP Emplyloee
+        public BAS_EMP Employee
         {
             get { return _emp; }
             set
@@ -73,7 +73,7 @@ namespace ixtaLix.Windows
             set
             {
                 _ds = value;
-                // The index is looked up by empuid, so Emplyloee must be set before this list, or
+                // The index is looked up by empuid, so Employee must be set before this list, or
                 // _emp is still null here.
                 GetItemIndex(_ds);
             }
@@ -118,12 +118,12 @@ namespace ixtaLix.Windows
             else
                 _isEdit = true;
 
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _emp.empuid;
-            ucAttachmeng1.LinkTableName = LINK_TALBLE_NAME;
-            ucAttachmeng1.SMJClass = SMJ_CLASS;
-            ucAttachmeng1.AllowPDF = true;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _emp.empuid;
+            ucAttachment1.LinkTableName = LINK_TABLE_NAME;
+            ucAttachment1.SMJClass = SMJ_CLASS;
+            ucAttachment1.AllowPDF = true;
         }
 
         private void btnOK_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -138,7 +138,7 @@ namespace ixtaLix.Windows
 
                 // Attachments are saved before the record row; if that fails the dialog stays open
                 // and no row is written.
-                flag = ucAttachmeng1.Save();
+                flag = ucAttachment1.Save();
                 if (!flag) return;
 
                 // Update for a record passed in, Add for one created on load.
@@ -161,7 +161,7 @@ namespace ixtaLix.Windows
 
         }
 
-        private void btnCanel_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void btnCancel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             this.DialogResult = false;
         }
@@ -364,11 +364,11 @@ namespace ixtaLix.Windows
         void UpdateData()
         {
             SetInfo();
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _emp.empuid;
-            ucAttachmeng1.LinkTableName = "BAS_EMP";
-            ucAttachmeng1.SMJClass = 2;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _emp.empuid;
+            ucAttachment1.LinkTableName = LINK_TABLE_NAME;
+            ucAttachment1.SMJClass = SMJ_CLASS;
         }
 
 
@@ -381,7 +381,7 @@ namespace ixtaLix.Windows
 
                 _curItemIndex--;
                 // Clamped at the first record; the button is also disabled there by
-                // SetBtnViewEnalbe.
+                // SetBtnViewEnable.
                 if (_curItemIndex < 0) _curItemIndex = 0;
 
                 _emp = _ds[_curItemIndex];
@@ -391,7 +391,7 @@ namespace ixtaLix.Windows
                     RelGridControl.SelectedItem = _emp;
 
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception exp)
             {
@@ -415,7 +415,7 @@ namespace ixtaLix.Windows
 
                 UpdateData();
 
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception exp)
             {
@@ -432,7 +432,7 @@ namespace ixtaLix.Windows
             // Attachment edits count as changes too, but only when no field edit was seen.
             if (!_isEditChange)
             {
-                _isEditChange = ucAttachmeng1.IsValueChanage;
+                _isEditChange = ucAttachment1.IsValueChanged;
             }
 
             if (_isEditChange)
@@ -450,7 +450,7 @@ namespace ixtaLix.Windows
                     // OK button order.
                     _bEmp.Update(_emp);
 
-                    flag1 = ucAttachmeng1.Save();
+                    flag1 = ucAttachment1.Save();
                     if (!flag1) return false;
 
                     _isEditChange = false;
@@ -478,11 +478,11 @@ namespace ixtaLix.Windows
                 }
             }
 
-            SetBtnViewEnalbe();
+            SetBtnViewEnable();
 
         }
 
-        private void SetBtnViewEnalbe()
+        private void SetBtnViewEnable()
         {
             // With fewer than two records there is nothing to step to, so both buttons are off.
             if (_ds == null || _ds.Count < 2)

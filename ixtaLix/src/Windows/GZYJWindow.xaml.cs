@@ -93,11 +93,11 @@ namespace ixtaLix.Windows
                 _orgWork.AppUID = AppInfo.AppUID;
                 _orgWork.WorkUID = Guid.NewGuid().ToString();
             }
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _orgWork.WorkUID;
-            ucAttachmeng1.LinkTableName = "BAS_ORGWORK";
-            ucAttachmeng1.SMJClass = 4;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _orgWork.WorkUID;
+            ucAttachment1.LinkTableName = "BAS_ORGWORK";
+            ucAttachment1.SMJClass = 4;
         }
 
         private void SetGZYJInfo(BAS_ORGWORK orgWork)
@@ -215,7 +215,7 @@ namespace ixtaLix.Windows
 
                 GetGZYJValue();
 
-                check = ucAttachmeng1.Save();
+                check = ucAttachment1.Save();
                 if (!check) return;
 
                 if (_isEdit)
@@ -312,7 +312,7 @@ namespace ixtaLix.Windows
 
             // The date check still runs in grade mode, so a year and month are required there too
             // even though they are not in the null check; e.g. month 13 fails.
-            sc = IsCanvert2Date(teWCSJY.Text, teWCSJM.Text);
+            sc = IsConvert2Date(teWCSJY.Text, teWCSJM.Text);
             if (!sc)
             {
                 
@@ -354,7 +354,7 @@ namespace ixtaLix.Windows
             if (string.IsNullOrEmpty(s)) return true;
             try
             {
-                double d = Convert.ToDouble(s);
+                Convert.ToDouble(s);
                 return true;
             }
             catch
@@ -366,14 +366,14 @@ namespace ixtaLix.Windows
         private bool IsInteger(string s) {
             if (string.IsNullOrEmpty(s)) return true;
             try {
-                int v = Convert.ToInt32(s);
+                Convert.ToInt32(s);
                 return true;
             } catch {
                 return false;
             }
         }
 
-        private bool IsCanvert2Date(string year, string month) {
+        private bool IsConvert2Date(string year, string month) {
             try {
                 DateTime d = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), 1);
                 return true;
@@ -384,7 +384,7 @@ namespace ixtaLix.Windows
         #endregion
 
         #region 按钮事件
-        private void btnCanel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = false;
         }
@@ -395,10 +395,10 @@ namespace ixtaLix.Windows
         private void UpdateData() {
             SetGZYJInfo(_orgWork);
             
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _orgWork.WorkUID;
-            ucAttachmeng1.LinkTableName = "BAS_ORGWORK";
-            ucAttachmeng1.SMJClass = 4;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _orgWork.WorkUID;
+            ucAttachment1.LinkTableName = "BAS_ORGWORK";
+            ucAttachment1.SMJClass = 4;
         }
 
         private void btnPre_Click(object sender, RoutedEventArgs e)
@@ -419,7 +419,7 @@ namespace ixtaLix.Windows
                 if (RelGridControl != null)
                     RelGridControl.SelectedItem = _orgWork;
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception ef)
             {
@@ -433,14 +433,14 @@ namespace ixtaLix.Windows
             {
                 bool success = SaveChangeValue();
                 if (!success) return;
-                // There is no upper clamp here; the button state from SetBtnViewEnalbe keeps the
+                // There is no upper clamp here; the button state from SetBtnViewEnable keeps the
                 // index in range, and the catch reports any out-of-range access.
                 _curItemIndex++;
                 _orgWork = _ds[_curItemIndex];
                 if (RelGridControl != null)
                     RelGridControl.SelectedItem = _orgWork;
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception ef)
             {
@@ -457,7 +457,7 @@ namespace ixtaLix.Windows
             // control still prompts to save.
             if (!_isEditChange)
             {
-                _isEditChange = ucAttachmeng1.IsValueChanage;
+                _isEditChange = ucAttachment1.IsValueChanged;
             }
             if (_isEditChange)
             {
@@ -469,7 +469,7 @@ namespace ixtaLix.Windows
                     // Navigation always updates, never adds, since only records already in the
                     // list can be stepped through.
                     _bOrgWork.Update(_orgWork);
-                    bool success = ucAttachmeng1.Save();
+                    bool success = ucAttachment1.Save();
                     if (!success) return false;
                     _isEditChange = false;
                     // Listeners are told after a save so they can refresh; sender and args are
@@ -503,14 +503,14 @@ namespace ixtaLix.Windows
                     break;
                 }
             }
-            SetBtnViewEnalbe();
+            SetBtnViewEnable();
         }
 
         /// <summary>
         /// With fewer than two items both buttons are off; otherwise the first item disables
         /// Previous and the last disables Next.
         /// </summary>
-        private void SetBtnViewEnalbe()
+        private void SetBtnViewEnable()
         {
             if (_ds == null || _ds.Count < 2)
             {

@@ -62,14 +62,14 @@ namespace ixtaLix.Windows
             // or the lookup has no record to compare.
             set { _ds = value; GetItemIndex(_ds); }
         }
-        private APP_APPINFOR be;
+        private APP_APPINFOR _appInfo;
         public event EventHandler SaveChangeValued;
         bool _isInit = false;
         bool _isEditChange = false;
         public APP_APPINFOR AppInfo
         {
-            get => be;
-            set => be = value;
+            get => _appInfo;
+            set => _appInfo = value;
         }
 
         public GZYJ_PGWindow()
@@ -93,11 +93,11 @@ namespace ixtaLix.Windows
             }
 
             // This is skipped when AppInfo is null, because Loaded returns early.
-            ucAttachmeng1.AppInfo = AppInfo;
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _orgWork.WorkUID;
-            ucAttachmeng1.LinkTableName = "BAS_ORGWORK";
-            ucAttachmeng1.SMJClass = 4;
+            ucAttachment1.AppInfo = AppInfo;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _orgWork.WorkUID;
+            ucAttachment1.LinkTableName = "BAS_ORGWORK";
+            ucAttachment1.SMJClass = 4;
         }
         #region 设置显示信息
         void SetGZYJInfo(BAS_ORGWORK orgWork)
@@ -158,7 +158,7 @@ namespace ixtaLix.Windows
                 GetGZYJValue();
                 // Attachments are saved before the record; if this fails, the record is not
                 // written and the dialog stays open.
-                c = ucAttachmeng1.Save();
+                c = ucAttachment1.Save();
                 if(!c)
                 { return; }
                 if (_isEdit)
@@ -226,7 +226,7 @@ namespace ixtaLix.Windows
         }
         #endregion
         #region 取消操作
-        private void btnCanel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = false;
         }
@@ -237,10 +237,10 @@ namespace ixtaLix.Windows
             // UpdateData refreshes both the fields and the attachment link, so the attachment
             // control follows the record now shown.
             SetGZYJInfo(_orgWork);
-            ucAttachmeng1.AppUID = AppInfo.AppUID;
-            ucAttachmeng1.LinkUID = _orgWork.WorkUID;
-            ucAttachmeng1.LinkTableName = "BAS_ORGWORK";
-            ucAttachmeng1.SMJClass = 4;
+            ucAttachment1.AppUID = AppInfo.AppUID;
+            ucAttachment1.LinkUID = _orgWork.WorkUID;
+            ucAttachment1.LinkTableName = "BAS_ORGWORK";
+            ucAttachment1.SMJClass = 4;
         }
         #endregion
         #region 上一个
@@ -261,7 +261,7 @@ namespace ixtaLix.Windows
                 if (RelGridControl != null)
                     RelGridControl.SelectedItem = _orgWork;
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception ex)
             {
@@ -285,7 +285,7 @@ namespace ixtaLix.Windows
                 if (RelGridControl != null)
                     RelGridControl.SelectedItem = _orgWork;
                 UpdateData();
-                SetBtnViewEnalbe();
+                SetBtnViewEnable();
             }
             catch (Exception ex)
             {
@@ -299,7 +299,7 @@ namespace ixtaLix.Windows
             if (!_isEditChange)
             {
                 // Attachment changes count as edits even when no text field was changed.
-                _isEditChange = ucAttachmeng1.IsValueChanage;
+                _isEditChange = ucAttachment1.IsValueChanged;
             }
             if (_isEditChange)
             {
@@ -310,7 +310,7 @@ namespace ixtaLix.Windows
                     // record that already exists.
                     _bOrgWork.Update(_orgWork);
 
-                    bool c = ucAttachmeng1.Save();
+                    bool c = ucAttachment1.Save();
                     if (!c)
                         return false;
                     _isEditChange = false;
@@ -344,11 +344,11 @@ namespace ixtaLix.Windows
                     break;
                 }
             }
-            SetBtnViewEnalbe();
+            SetBtnViewEnable();
         }
         #endregion
         #region 设置按钮是否有效
-        void SetBtnViewEnalbe()
+        void SetBtnViewEnable()
         {
             if (_ds == null || _ds.Count < 2)
             {

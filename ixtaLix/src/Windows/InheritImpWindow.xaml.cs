@@ -66,8 +66,8 @@ namespace ixtaLix.Windows
         {
             // Dictionaries are loaded first so the lookup columns can show names when the rows
             // arrive. Failures are logged inside and the window still opens.
-            bool t=InitDic();
-            t = InitAppList();
+            InitDic();
+            InitAppList();
         }
         #endregion
 
@@ -147,7 +147,7 @@ namespace ixtaLix.Windows
                 // With nothing ticked, the dialog stays open and DialogResult is not set.
                 if (_selLstApp.Count == 0)
                 {
-                    utMessageBox.ShowWarnning("未选择任何资质，请重新选择！" );
+                    utMessageBox.ShowWarning("未选择任何资质，请重新选择！" );
                     return;
                 }
 

@@ -120,7 +120,7 @@ namespace talreRel.Tools
         private List<ADP_CHECKRULE> OrgNameInputCheck(jaltaRel.Model.APP_APPINFOR appInfo)
         {
             BAS_ORG org = utMeathod.GetOrg(appInfo.AppUID);
-            bool isGoodDwmc = utCheck.IsVaildDWMC(org.OrgName);
+            bool isGoodDwmc = utCheck.IsValidDWMC(org.OrgName);
             ADP_CHECKRULE rule = null;
             List<ADP_CHECKRULE> lst = new List<ADP_CHECKRULE>();
             if (!isGoodDwmc)
@@ -139,7 +139,7 @@ namespace talreRel.Tools
             // are also checked and reported as separate entries.
             if (appInfo.AppType == "2")//变更的时候，需要检查变更的原单位名称与变更后的单位名称
             {
-                isGoodDwmc = utCheck.IsVaildDWMC(appInfo.COldOrgName);
+                isGoodDwmc = utCheck.IsValidDWMC(appInfo.COldOrgName);
                 if (!isGoodDwmc)
                 {
                     rule = new ADP_CHECKRULE()
@@ -151,7 +151,7 @@ namespace talreRel.Tools
 
                     lst.Add(rule);
                 }
-                isGoodDwmc = utCheck.IsVaildDWMC(appInfo.CNewOrgName);
+                isGoodDwmc = utCheck.IsValidDWMC(appInfo.CNewOrgName);
                 if (!isGoodDwmc)
                 {
                     rule = new ADP_CHECKRULE()

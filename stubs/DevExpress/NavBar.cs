@@ -166,9 +166,3 @@ namespace DevExpress.Xpf.PdfViewer
         }
     }
 }
-
-// Namespaces that the program imports and uses nothing from.
-namespace DevExpress.Xpf.Printing { internal static class Placeholder { } }
-namespace DevExpress.Xpf.Grid.Printing { internal static class Placeholder { } }
-namespace DevExpress.XtraPrinting { internal static class Placeholder { } }
-namespace DevExpress.Xpf.LayoutControl { internal static class Placeholder { } }

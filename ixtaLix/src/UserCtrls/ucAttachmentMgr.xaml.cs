@@ -225,14 +225,14 @@ namespace ixtaLix.UserCtrls
         {
             // The category code doubles as binfiletype and must be numeric, or Convert.ToInt32
             // throws.
-            int vsmjClass = Convert.ToInt32(smjClass);
+            int binFileType = Convert.ToInt32(smjClass);
             // Single quotes are doubled so the values stay inside the SQL literals. Null values
             // match as empty strings.
             string sWhere = string.Format("appuid='{0}' and linkuid='{1}' and linktablename='{2}' and binfiletype={3}"
                 , (AppUID ?? "").Replace("'", "''")
                 , (LinkUID ?? "").Replace("'", "''")
                 , (LinkTableName ?? "").Replace("'", "''")
-                , vsmjClass);
+                , binFileType);
             return _bSysBinFile.GetModelList(sWhere);
         }
 
@@ -300,7 +300,6 @@ namespace ixtaLix.UserCtrls
                     }
                 }
 
-                bool bl = true;
                 List<TreeListNode> newNodes = new List<TreeListNode>();
                 foreach (string filPath in ofd.FileNames)
                 {
@@ -531,7 +530,7 @@ namespace ixtaLix.UserCtrls
             // hidden until the new item's type is known, and category nodes have no BinFile, so
             // they show only their description.
             SetImgOri();
-            UpdaeNodeContent(e.OldItem);
+            UpdateNodeContent(e.OldItem);
 
             gridPDF.Visibility = System.Windows.Visibility.Collapsed;
             svImg.Visibility = System.Windows.Visibility.Collapsed;
@@ -787,7 +786,7 @@ namespace ixtaLix.UserCtrls
         {
         }
 
-        private void UpdaeNodeContent(object oldItem)
+        private void UpdateNodeContent(object oldItem)
         {
             // oldItem is not used; this only turns renaming off again after a selection change.
             if (colName.AllowEditing == DevExpress.Utils.DefaultBoolean.True)
@@ -934,9 +933,9 @@ namespace ixtaLix.UserCtrls
             int index = node.RowHandle;
             if (index + 1 < tvNameList.Nodes.Count)
             {
-                TreeListNode preNode = tvNameList.Nodes[index + 1];
-                if (preNode == null) return;
-                tvNameList.FocusedNode = preNode;
+                TreeListNode nextNode = tvNameList.Nodes[index + 1];
+                if (nextNode == null) return;
+                tvNameList.FocusedNode = nextNode;
             }
         }
 
@@ -1015,7 +1014,7 @@ namespace ixtaLix.UserCtrls
                     }
                 })
                 {
-                    bool oped = pdfProcess.Start();
+                    pdfProcess.Start();
                 }
             }
             catch (Exception ex)

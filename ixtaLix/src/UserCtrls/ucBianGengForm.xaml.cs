@@ -140,13 +140,13 @@ namespace ixtaLix.UserCtrls
         /// </summary>
         private void InitDic()
         {
-            List<MD_KCZZ_DICTIONARY> dclDict = _bDic.GetModelList("ID_PARENT_CODE = '4'");
-            cmbFRZC.ItemsSource = dclDict;
-            cmbJSZC.ItemsSource = dclDict;
+            List<MD_KCZZ_DICTIONARY> dicList = _bDic.GetModelList("ID_PARENT_CODE = '4'");
+            cmbFRZC.ItemsSource = dicList;
+            cmbJSZC.ItemsSource = dicList;
 
-            List<MD_KCZZ_DICTIONARY> dclDicth = _bDic.GetModelList("ID_PARENT_CODE = '5'");
-            cmbDWSX.ItemsSource = dclDicth;
-            cmbXZQ.ItemsSource = _bCanton.GetModelList(""); ;
+            List<MD_KCZZ_DICTIONARY> dicList2 = _bDic.GetModelList("ID_PARENT_CODE = '5'");
+            cmbDWSX.ItemsSource = dicList2;
+            cmbXZQ.ItemsSource = _bCanton.GetModelList("");
         }
 
         private void LoadData()
@@ -416,7 +416,7 @@ namespace ixtaLix.UserCtrls
         /// </summary>
         private bool InputCheck()
         {
-            Dictionary<string, DevExpress.Xpf.Editors.TextEdit> dcTxtEditINfo = new Dictionary<string, DevExpress.Xpf.Editors.TextEdit>()
+            Dictionary<string, DevExpress.Xpf.Editors.TextEdit> dicTxtEdit = new Dictionary<string, DevExpress.Xpf.Editors.TextEdit>()
             {
                 { "法定代表人", teFDDBR},
                 { "法定代表人职务", teFRZW},
@@ -436,7 +436,7 @@ namespace ixtaLix.UserCtrls
                 { "手机", teLXRSJ}
             };
 
-            bool bRst = ixtaLix.Utils.utMeathod.TextEditLengthCheck(dcTxtEditINfo);
+            bool bRst = ixtaLix.Utils.utMeathod.TextEditLengthCheck(dicTxtEdit);
             if (!bRst)
             {
                 tabCtrlBG.SelectedItem = tabItemFirst;
@@ -481,8 +481,6 @@ namespace ixtaLix.UserCtrls
             // Ignores changes made while AppInfo is loading.
             if (this._isInit) return;
             _isEditChange = true;
-            var editor = sender as DevExpress.Xpf.Editors.TextEdit;
-            if (editor == null) return;
         }
 
         /// <summary>

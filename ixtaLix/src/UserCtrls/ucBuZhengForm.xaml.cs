@@ -379,7 +379,7 @@ namespace ixtaLix.UserCtrls
 
         private void TextEdit_LostFocus(object sender, RoutedEventArgs e)
         {
-            this.spWorkNum.Visibility = Visibility.Collapsed;
+            this.spWordNum.Visibility = Visibility.Collapsed;
         }
 
         /// <summary>
@@ -388,7 +388,7 @@ namespace ixtaLix.UserCtrls
         /// </summary>
         private void TextEdit_GotFocus(object sender, RoutedEventArgs e)
         {
-            this.spWorkNum.Visibility = Visibility.Visible;
+            this.spWordNum.Visibility = Visibility.Visible;
             TextEdit tb = sender as TextEdit;
             if (tb != null)
             {

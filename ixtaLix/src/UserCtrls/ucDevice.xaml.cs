@@ -286,16 +286,6 @@ namespace ixtaLix.UserCtrls
                 if (deviceWin.ShowDialog() != true) return;
                 if (deviceWin.Device == null) return;
 
-                List<BAS_DEVICE> lstDevice = null;
-                if (gcDevice.ItemsSource == null)
-                {
-                    lstDevice = new List<BAS_DEVICE>();
-                }
-                else
-                {
-                    lstDevice = gcDevice.ItemsSource as List<BAS_DEVICE>;
-                }
-
                 //更新项目管理的试验检测仪器情况
                 UpdateDeviceStaInfo();
                 gcDevice.RefreshData();
@@ -381,8 +371,8 @@ namespace ixtaLix.UserCtrls
                 utLoadWait.SetDescription("正在检查导入数据……");
                 // Validation runs over the whole file before anything is written, so a failing row
                 // stops the import with no rows added.
-                bool bNet = DeviceImpCheck(lstDevice,ref errorMsg);
-                if (!bNet)
+                bool bCheck = DeviceImpCheck(lstDevice,ref errorMsg);
+                if (!bCheck)
                 {
                     utLoadWait.CloseWaitForm();
                     utMessageBox.ShowError(errorMsg);
@@ -507,8 +497,7 @@ namespace ixtaLix.UserCtrls
                 bDevice = new BAS_DEVICE();
                 // Each row gets a distinct creation time offset by its row index, e.g. sheet row 3
                 // gets now plus 3 seconds, which keeps file order when sorting by creation time.
-                DateTime dtTemp = dtNow.AddSeconds(i);
-                bDevice.CreateTime = dtTemp;
+                bDevice.CreateTime = dtNow.AddSeconds(i);
                 bDevice.AppUID = AppInfo.AppUID;
                 bDevice.deviceuid = Guid.NewGuid().ToString();
                 bDevice.devicename = sName;
@@ -654,10 +643,10 @@ namespace ixtaLix.UserCtrls
                 List<BAS_DEVICE> lstDevice = _bDevice.GetModelList("appuid='" + _appInfo.AppUID +"'");
                 if (lstDevice == null) return false;
 
-                jaltaRel.BLL.BAS_ORG orgTemp = new jaltaRel.BLL.BAS_ORG();
+                jaltaRel.BLL.BAS_ORG bllOrg = new jaltaRel.BLL.BAS_ORG();
                 // The first organisation record for the project is used; if there is none,
                 // indexing throws and the method returns false through the catch.
-                BAS_ORG bOrg = orgTemp.GetModelList("appuid='" + _appInfo.AppUID + "'")[0];
+                BAS_ORG bOrg = bllOrg.GetModelList("appuid='" + _appInfo.AppUID + "'")[0];
                 // Category codes 1 to 12 each feed one organisation field. Each field holds the
                 // summed quantity, not the number of rows, e.g. two rows of category 3 with
                 // quantities 2 and 5 give 7.
@@ -674,7 +663,7 @@ namespace ixtaLix.UserCtrls
                 bOrg.sjsb = GetDeviceSum(lstDevice, "11");
                 bOrg.qtsb = GetDeviceSum(lstDevice, "12");
                 
-                orgTemp.Update(bOrg);
+                bllOrg.Update(bOrg);
                
                 return true;
             }

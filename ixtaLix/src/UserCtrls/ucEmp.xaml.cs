@@ -340,8 +340,8 @@ namespace ixtaLix.UserCtrls
                 // Imported staff are appended to the list already bound to the grid, and numbering
                 // continues from its count; with 5 rows shown, the first imported person becomes
                 // 6.
-                List<jaltaRel.Model.BAS_EMP> lstEmoAdded = gcEmp.ItemsSource as List<jaltaRel.Model.BAS_EMP>;
-                int netEmpId = lstEmoAdded.Count + 1;//新添加的人员ID标识
+                List<jaltaRel.Model.BAS_EMP> lstEmpAdded = gcEmp.ItemsSource as List<jaltaRel.Model.BAS_EMP>;
+                int newEmpId = lstEmpAdded.Count + 1;//新添加的人员ID标识
 
                 string strCheckErr = "";
                 Utils.utLoadWait.SetDescription("正在读取数据……");
@@ -368,16 +368,16 @@ namespace ixtaLix.UserCtrls
                 // saved.
                 foreach (var emp in lstImpEmps)
                 {
-                    emp.ID = netEmpId;
+                    emp.ID = newEmpId;
                     emp.empyear = GetAgeFromSFZH(emp.certno);
                     _bEmp.Add(emp);
-                    lstEmoAdded.Add(emp);
-                    netEmpId++;
+                    lstEmpAdded.Add(emp);
+                    newEmpId++;
                 }
                 UpdateEmpStaInfo();
                 Utils.utLoadWait.CloseWaitForm();
                 gcEmp.RefreshData();
-                gcEmp_ItemsSourceChanged(null, new DevExpress.Xpf.Grid.ItemsSourceChangedEventArgs(null, null, lstEmoAdded));
+                gcEmp_ItemsSourceChanged(null, new DevExpress.Xpf.Grid.ItemsSourceChangedEventArgs(null, null, lstEmpAdded));
                 Utils.utMessageBox.ShowTip("导入成功！");
             }
             catch (Exception ex)
@@ -559,15 +559,14 @@ namespace ixtaLix.UserCtrls
                 string zhichenglevel = Utils.utExcel.GetCellValue(row.GetCell(6));
                 string zhichengspe = Utils.utExcel.GetCellValue(row.GetCell(7));
                 string zhichengdate = Utils.utExcel.GetCellValue(row.GetCell(8));
-                string specaidate = Utils.utExcel.GetCellValue(row.GetCell(9));
+                string specialdate = Utils.utExcel.GetCellValue(row.GetCell(9));
                 string notes = Utils.utExcel.GetCellValue(row.GetCell(10));
 
 
                 em = new jaltaRel.Model.BAS_EMP();
                 // Each row gets a creation time one second apart from the previous row, keeping
                 // imported staff in sheet order when later sorted by creation time.
-                DateTime createT = nowTime.AddSeconds(i);
-                em.CreateTime = createT;
+                em.CreateTime = nowTime.AddSeconds(i);
                 if (!string.IsNullOrEmpty(idflag))
                 {
                     // The sheet's own number is kept only so validation messages can point to the
@@ -586,11 +585,11 @@ namespace ixtaLix.UserCtrls
                 em.zhichenglevel = _bDic.GetChildCodeID("7", zhichenglevel);
                 em.zhichengspecialty = _bDic.GetChildCodeID("6", zhichengspe);
                 em.zhichengdate = Convert2Datetime(zhichengdate);
-                if (!string.IsNullOrEmpty(specaidate))
+                if (!string.IsNullOrEmpty(specialdate))
                 {
                     // Convert.ToInt32 throws on non-numeric text, which aborts the whole import
                     // through the caller's catch rather than reporting the row.
-                    em.specialdate = System.Convert.ToInt32(specaidate);
+                    em.specialdate = System.Convert.ToInt32(specialdate);
                 }
 
                 em.notes = notes;
@@ -651,7 +650,7 @@ namespace ixtaLix.UserCtrls
             fjWin.ShowDialog();
         }
 
-        private void bbiLoadDeviceTemp_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
+        private void bbiLoadEmpTemp_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog saveDialog = new System.Windows.Forms.SaveFileDialog();
             saveDialog.Title = "下载单位人员模板";
@@ -721,8 +720,8 @@ namespace ixtaLix.UserCtrls
 
                     // Only the year is exported, which matches how import turns any date text back
                     // into January 1st of that year.
-                    string v5 = empModel.graduatedate.Year > 1000 ? empModel.graduatedate.Year.ToString() : "";
-                    Utils.utExcel.CreateStringCell(row, 5, v5);
+                    string graduateYear = empModel.graduatedate.Year > 1000 ? empModel.graduatedate.Year.ToString() : "";
+                    Utils.utExcel.CreateStringCell(row, 5, graduateYear);
 
                     string zcdj = bDic.GetChildName("7", empModel.zhichenglevel);
                     Utils.utExcel.CreateStringCell(row, 6, zcdj);
@@ -730,8 +729,8 @@ namespace ixtaLix.UserCtrls
                     string zy = bDic.GetChildName("6", empModel.zhichengspecialty);
                     Utils.utExcel.CreateStringCell(row, 7, zy);
 
-                    string v8 = empModel.zhichengdate.Year > 1000 ? empModel.zhichengdate.Year.ToString() : "";
-                    Utils.utExcel.CreateStringCell(row, 8, v8);
+                    string zhichengYear = empModel.zhichengdate.Year > 1000 ? empModel.zhichengdate.Year.ToString() : "";
+                    Utils.utExcel.CreateStringCell(row, 8, zhichengYear);
 
                     Utils.utExcel.CreateIntCell(row, 9, empModel.specialdate);
                     Utils.utExcel.CreateStringCell(row, 10, empModel.notes);

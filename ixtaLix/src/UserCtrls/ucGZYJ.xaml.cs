@@ -337,16 +337,15 @@ namespace ixtaLix.UserCtrls
         /// </summary>    
         private void tvGZYJ_SelectionChanged(object sender, DevExpress.Xpf.Grid.GridSelectionChangedEventArgs e)
         {
-            object obj = gcGZYJ.SelectedItem;
         }
         /// <summary>
         /// 列设置
         /// </summary>
-        /// <param name="appType"></param>
-        private void UpdateColVisible(string appType)
+        /// <param name="authType"></param>
+        private void UpdateColVisible(string authType)
         {
             List<MD_KCZZ_DICTIONARY> lstModel = null;
-            if (appType == "1")
+            if (authType == "1")
             {              
                 // The declared width of 150 is widened to 345, however often this runs.
                 colXMMC.Width = 150 * 2.3;

@@ -8,14 +8,10 @@ using jaltaRel.Model;
 using ixtaLix.Utils;
 using telleTo;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Printing;
 using System.Windows.Markup;
 using DevExpress.Xpf.PdfViewer;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.Printing;
 using System.Windows.Interop;
-using DevExpress.XtraPrinting;
-using DevExpress.Xpf.LayoutControl;
 using FastReport.Export.Image;
 using ixtaLix.Interfaces;
 
@@ -27,7 +23,7 @@ namespace ixtaLix.UserCtrls
     public partial class ucNewContinueForm : UserControl,ISQS
     {
         private const string LINK_TABLE_NAME = "BAS_ORG";
-        private int SMJ_CLASS = 1;
+        private const int SMJ_CLASS = 1;
         jaltaRel.BLL.APP_APPINFOR _bAppInfo = new jaltaRel.BLL.APP_APPINFOR();
         jaltaRel.BLL.BAS_ORG _bOrg = new jaltaRel.BLL.BAS_ORG();
         jaltaRel.BLL.MD_KCZZ_DICTIONARY _bDic = new jaltaRel.BLL.MD_KCZZ_DICTIONARY();
@@ -746,16 +742,16 @@ namespace ixtaLix.UserCtrls
         {
             if (_isInit) return;
             _isEditChange = true;
-            TextEdit sm = sender as TextEdit;
-            if (sm != null)
+            TextEdit textEdit = sender as TextEdit;
+            if (textEdit != null)
             {
-                tbWordNumber.Text = sm.Text.Length.ToString();
+                tbWordNumber.Text = textEdit.Text.Length.ToString();
             }
         }
 
         private void TextEdit_LostFocus(object sender, RoutedEventArgs e)
         {
-            spWorkNum.Visibility = System.Windows.Visibility.Collapsed;
+            spWordNum.Visibility = System.Windows.Visibility.Collapsed;
         }
 
         /// <summary>
@@ -764,11 +760,11 @@ namespace ixtaLix.UserCtrls
         /// </summary>
         private void TextEdit_GotFocus(object sender, RoutedEventArgs e)
         {
-            spWorkNum.Visibility = System.Windows.Visibility.Visible;
-            TextEdit sm = sender as TextEdit;
-            if (sm != null)
+            spWordNum.Visibility = System.Windows.Visibility.Visible;
+            TextEdit textEdit = sender as TextEdit;
+            if (textEdit != null)
             {
-                tbWordNumber.Text = sm.Text.Length.ToString();
+                tbWordNumber.Text = textEdit.Text.Length.ToString();
             }
         }
     }

@@ -206,9 +206,9 @@ namespace ixtaLix.UserCtrls
             string appTypeName = _bDic.GetChildName("14", _appInfo.AppType);
             tbXZSPXMMC.Text=_org.OrgName+zzlbName + "资质申请";
             tbXZSPSQXM.Text = "地质灾害治理" + zzlbName + "单位" + appTypeName + "资质申请";
-            foreach (UIElement path in spCheck.Children)
+            foreach (UIElement element in spCheck.Children)
             {
-                CheckEdit chk = path as CheckEdit;
+                CheckEdit chk = element as CheckEdit;
                 chk.IsChecked = GetCheckStatus(_appInfo.APPRECEIVETYPE, chk);
             }
 

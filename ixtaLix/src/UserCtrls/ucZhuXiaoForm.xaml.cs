@@ -33,8 +33,7 @@ namespace ixtaLix.UserCtrls
             {
                 if (!_isEditChange)
                 {
-                    _isEditChange = !(!ucSY1.IsValueChanged && !ucAttachment1.IsValueChanged)
-                                    || ucXZSP1.IsValueChanged;
+                    _isEditChange = ucSY1.IsValueChanged || ucAttachment1.IsValueChanged || ucXZSP1.IsValueChanged;
                 }
                 return _isEditChange;
             }
@@ -293,7 +292,7 @@ namespace ixtaLix.UserCtrls
 
         private void teZXYY_GotFocus(object sender, RoutedEventArgs e)
         {
-            spWorkNum.Visibility = Visibility.Visible;
+            spWordNum.Visibility = Visibility.Visible;
 
             DevExpress.Xpf.Editors.TextEdit txtEdit = sender as DevExpress.Xpf.Editors.TextEdit;
             if (txtEdit != null)
@@ -306,7 +305,7 @@ namespace ixtaLix.UserCtrls
 
         private void teZXYY_LostFocus(object sender, RoutedEventArgs e)
         {
-            spWorkNum.Visibility = Visibility.Collapsed;
+            spWordNum.Visibility = Visibility.Collapsed;
         }
     }
 }

@@ -209,13 +209,13 @@ namespace ixtaLix.UserCtrls
                 authType = "工程" + authType;
             }
 
-            string orgType = _bDic.GetChildName("14", _appInfo.AppType);
+            string appType = _bDic.GetChildName("14", _appInfo.AppType);
 
             tbXZSPXMMC.Text = _org.OrgName + authType + "资质申请";
-            tbXZSPSQXM.Text = "地质灾害治理" + authType + "单位" + orgType + "资质申请";
-            foreach (UIElement path in spCheck.Children)
+            tbXZSPSQXM.Text = "地质灾害治理" + authType + "单位" + appType + "资质申请";
+            foreach (UIElement element in spCheck.Children)
             {
-                CheckEdit chk = path as CheckEdit;
+                CheckEdit chk = element as CheckEdit;
                 chk.IsChecked = GetCheckStatus(_appInfo.APPRECEIVETYPE, chk);
             }
 
@@ -257,9 +257,9 @@ namespace ixtaLix.UserCtrls
             string returnValue = "";
             // Each child of spCheck is cast to CheckEdit without a null check, so that grid must
             // hold only CheckEdit controls.
-            foreach (UIElement path in spCheck.Children)
+            foreach (UIElement element in spCheck.Children)
             {
-                CheckEdit chk = path as CheckEdit;
+                CheckEdit chk = element as CheckEdit;
                 if (chk.IsChecked ?? false)
                 {
                     returnValue = returnValue + chk.Content.ToString() + ",";
@@ -306,9 +306,9 @@ namespace ixtaLix.UserCtrls
         private int GetCheckCount()
         {
             int i = 0;
-            foreach (UIElement path in spCheck.Children)
+            foreach (UIElement element in spCheck.Children)
             {
-                CheckEdit chk = path as CheckEdit;
+                CheckEdit chk = element as CheckEdit;
                 if (chk.IsChecked ?? false)
                     i++;
             }

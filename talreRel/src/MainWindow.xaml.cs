@@ -257,11 +257,11 @@ namespace talreRel
                 _curSQS = null;
                 _oldSelItem = null;
                 frmGrid.Children.Clear();
-                this.imgBackgroud.Visibility = System.Windows.Visibility.Visible;
+                this.imgBackground.Visibility = System.Windows.Visibility.Visible;
             }
             else
             {
-                this.imgBackgroud.Visibility = System.Windows.Visibility.Hidden;
+                this.imgBackground.Visibility = System.Windows.Visibility.Hidden;
                 jaltaRel.Model.APP_APPINFOR appInfo = e.Item.Tag as jaltaRel.Model.APP_APPINFOR;
 
                 // The model is read again by AppUID because the copy in Tag may be older than
@@ -369,7 +369,7 @@ namespace talreRel
                     utLoadWait.CloseWaitForm();
                 }
 
-                this.imgBackgroud.Visibility = System.Windows.Visibility.Hidden;
+                this.imgBackground.Visibility = System.Windows.Visibility.Hidden;
                 // Enabled only after a form is in place, so Save, Check and Print always have a
                 // _curSQS and an _AppInfo.
                 SetBBIEnabled(true);
@@ -1361,9 +1361,9 @@ namespace talreRel
 
                 // Every item is hidden first, so InitAppInfos shows only what the database now
                 // holds.
-                tlNavBar.SetNavGroupItemVisbile(this.nbCtr1,false);
+                tlNavBar.SetNavGroupItemVisible(this.nbCtr1,false);
 
-                this.imgBackgroud.Visibility = System.Windows.Visibility.Visible;
+                this.imgBackground.Visibility = System.Windows.Visibility.Visible;
                 frmGrid.Children.Clear();
 
                 InitAppInfos();

@@ -74,7 +74,7 @@ namespace talreRel.Tests
             new BLL.ADP_SYSBINFILE().Add(new Model.ADP_SYSBINFILE { binfileuid = "f", AppUID = "a", linkuid = "o", linktablename = "BAS_ORG", binfiletype = 1, binfilename = "营业执照", ContentUID = "c" });
 
             // The attachment step of the data check, as DoCheck runs it (DoCheck itself shows the wait window).
-            object damaged = typeof(Tools.tlCheck).GetMethod("SysBinfileVaildCheck", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Tools.tlCheck(), new object[] { "a" });
+            object damaged = typeof(Tools.tlCheck).GetMethod("SysBinfileValidCheck", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Tools.tlCheck(), new object[] { "a" });
             Assert.Empty((List<Model.ADP_CHECKRULE>)damaged);
         }
 

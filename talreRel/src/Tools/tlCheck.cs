@@ -91,7 +91,7 @@ namespace talreRel.Tools
                 lstTmp = BinFileUpCheck();
                 if (lstTmp != null && lstTmp.Count > 0) lstRule.AddRange(lstTmp);
                 //副附件有效检查
-                lstTmp = SysBinfileVaildCheck(appInfo.AppUID);
+                lstTmp = SysBinfileValidCheck(appInfo.AppUID);
                 if (lstTmp != null && lstTmp.Count > 0) lstRule.AddRange(lstTmp);
 
                 // lst1 is passed so the duplicate-ID check runs only when the rule set for this
@@ -579,7 +579,7 @@ namespace talreRel.Tools
         /// 副附件有效性检查
         /// </summary>
         /// <returns></returns>
-        private List<ADP_CHECKRULE> SysBinfileVaildCheck(string appUID)
+        private List<ADP_CHECKRULE> SysBinfileValidCheck(string appUID)
         {
             List<ADP_CHECKRULE> lst = new List<ADP_CHECKRULE>();
             ADP_CHECKRULE rule = null;
@@ -631,11 +631,11 @@ namespace talreRel.Tools
                     bool isGoodFile = false;
                     if (binFileExt.ToUpper().Contains("PDF"))
                     {
-                        isGoodFile = IsVaildPDF(bytes);
+                        isGoodFile = IsValidPDF(bytes);
                     }
                     else
                     {
-                        isGoodFile = IsVaildImage(bytes);
+                        isGoodFile = IsValidImage(bytes);
                     }
                     if (!isGoodFile)
                     {
@@ -649,9 +649,9 @@ namespace talreRel.Tools
             return lst;
         }
 
-        static bool IsVaildPDF(byte[] bytes)
+        static bool IsValidPDF(byte[] bytes)
         {
-            // Null or empty content counts as valid, the same as in IsVaildImage.
+            // Null or empty content counts as valid, the same as in IsValidImage.
             if (bytes == null || bytes.Length == 0) return true;
             iTextSharp.text.pdf.PdfReader reader = null;
             try
@@ -692,7 +692,7 @@ namespace talreRel.Tools
             return true;
         }
 
-        public static bool IsVaildImage(byte[] bytes)
+        public static bool IsValidImage(byte[] bytes)
         {
             // Null or empty content counts as valid here, so an empty body is never reported as
             // damaged.

@@ -23,7 +23,7 @@ namespace talreRel.Tools
         /// <summary>
         /// 设置所有组中所有项的可见性
         /// </summary>
-        public static void SetNavGroupItemVisbile(NavBarControl navBar, bool isVisible)
+        public static void SetNavGroupItemVisible(NavBarControl navBar, bool isVisible)
         {
             foreach (NavBarGroup group in navBar.Groups)
             {

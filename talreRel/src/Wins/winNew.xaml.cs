@@ -116,7 +116,7 @@ namespace talreRel.Wins
             this.DialogResult = true;
         }
 
-        private void btnCanel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = false;
         }

@@ -94,15 +94,15 @@ namespace jaltaRel.BLL
 			int rowsCount = dt.Rows.Count;
 			if (rowsCount > 0)
 			{
-                jaltaRel.Model.ADP_CANTON objADP_ORIINFORMATION = null;
+                jaltaRel.Model.ADP_CANTON objADP_CANTON = null;
 				for (int i = 0; i < rowsCount; i++)
 				{
                     // Rows that the data layer turns into null are skipped, so the list can be
                     // shorter than the table.
-                    objADP_ORIINFORMATION = dal.DataRowToModel(dt.Rows[i]);
-                    if (objADP_ORIINFORMATION != null)
+                    objADP_CANTON = dal.DataRowToModel(dt.Rows[i]);
+                    if (objADP_CANTON != null)
                     {
-                        modelList.Add(objADP_ORIINFORMATION);
+                        modelList.Add(objADP_CANTON);
                     }
 				}
 			}

@@ -18,10 +18,9 @@ namespace jaltaRel.BLL
 
         public jaltaRel.Model.ADP_CHECKRULE Copy(jaltaRel.Model.ADP_CHECKRULE ori)
         {
-            jaltaRel.Model.ADP_CHECKRULE objADP_CHECKRULE = null;
             // The target passed is null, so the result is whatever CopyTo returns for a null
             // target. Passing a null source fails before any copy is made.
-            return ori.CopyTo<jaltaRel.Model.ADP_CHECKRULE>(objADP_CHECKRULE);
+            return ori.CopyTo<jaltaRel.Model.ADP_CHECKRULE>(null);
         }
 
 		#region  BasicMethod

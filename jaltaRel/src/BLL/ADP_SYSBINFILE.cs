@@ -151,8 +151,7 @@ namespace jaltaRel.BLL
             // class.
             if (oriBinFile == null)
                 return null;
-            jaltaRel.Model.ADP_SYSBINFILE objADP_SYSBINFILE=null;
-            return oriBinFile.CopyTo<jaltaRel.Model.ADP_SYSBINFILE>(objADP_SYSBINFILE);
+            return oriBinFile.CopyTo<jaltaRel.Model.ADP_SYSBINFILE>(null);
         }
        
 

@@ -24,8 +24,7 @@ namespace jaltaRel.BLL
         /// </summary>
         public jaltaRel.Model.APP_APPINFOR CopyTo(jaltaRel.Model.APP_APPINFOR ori)
         {
-            jaltaRel.Model.APP_APPINFOR objAPP_APPINFOR = null;
-            return ori.CopyTo<jaltaRel.Model.APP_APPINFOR>(objAPP_APPINFOR);
+            return ori.CopyTo<jaltaRel.Model.APP_APPINFOR>(null);
         }
         /// <summary>
         /// 拷贝到指定的对象属性，如指定对象为空，创建新的对象返回

@@ -35,10 +35,9 @@ namespace jaltaRel.BLL
         {
             if (oriDevice == null)
                 return null;
-            Model.BAS_DEVICE desDevice = null;
             // Passes null as the target, so the copy depends entirely on what CopyTo does with a
             // null destination.
-            return oriDevice.CopyTo(desDevice);
+            return oriDevice.CopyTo<Model.BAS_DEVICE>(null);
         }
 
         public bool Exists(string deviceuid)

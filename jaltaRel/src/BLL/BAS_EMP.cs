@@ -32,8 +32,7 @@ namespace jaltaRel.BLL
         {
             if (oriEmp == null)
                 return null;
-            Model.BAS_EMP desEmp = null;
-            return oriEmp.CopyTo(desEmp);
+            return oriEmp.CopyTo<Model.BAS_EMP>(null);
         }
 
         public bool IsExistSFZH(string appUID, string sfzh)

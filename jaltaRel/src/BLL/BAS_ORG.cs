@@ -33,9 +33,8 @@ namespace jaltaRel.BLL
         {
             if (oriOrg == null)
                 return null;
-            Model.BAS_ORG desOrg = null;
             // The copy target starts as null; the result comes from CopyTo.
-            return oriOrg.CopyTo(desOrg);
+            return oriOrg.CopyTo<Model.BAS_ORG>(null);
         }
 
         public int GetMaxId()

@@ -31,9 +31,8 @@ namespace jaltaRel.BLL
         {
             if (oriOrgWork == null)
                 return null;
-            Model.BAS_ORGWORK desOrgWork = null;
             // The destination passed in is null, so whatever CopyTo returns is the copy.
-            return oriOrgWork.CopyTo(desOrgWork);
+            return oriOrgWork.CopyTo<Model.BAS_ORGWORK>(null);
         }
 
         public bool Exists(string WorkUID)

@@ -34,7 +34,6 @@ namespace telleTo
             appender.ActivateOptions();
             // This attaches the appender to the root logger, so every logger writes to this file.
             log4net.Config.BasicConfigurator.Configure(appender);
-            var log = LogManager.GetLogger(typeof(RollingFileAppender));
         }
 
         /// <summary>
@@ -49,7 +48,7 @@ namespace telleTo
         /// <summary>
         /// 写异常日志
         /// </summary>
-        public static void LogExpcetion(string exp, Exception ex)
+        public static void LogException(string exp, Exception ex)
         {
             log = LogManager.GetLogger(typeof(RollingFileAppender));
             log.Error(exp, ex);
@@ -60,16 +59,16 @@ namespace telleTo
         public static void Trace(Exception ex)
         {
             log = LogManager.GetLogger(typeof(RollingFileAppender));
-            string Exception = "Exception";
+            string exceptionName = "Exception";
             try
             {
                 // If ex is null, GetType throws and the catch keeps the label "Exception", so the
                 // entry is still written.
-                Exception = ex.GetType().Name;
+                exceptionName = ex.GetType().Name;
             }
             catch
             { }
-            log.Error(Exception, ex);
+            log.Error(exceptionName, ex);
         }
 
     }
